@@ -114,7 +114,7 @@ namespace CodeGenerator
             // selects the repository style.
             Config.DalOrRepository = config.GetValue<bool>("DalOrRepository");
             Config.AddVirtualPropertyGetterSetter = config.GetValue<bool>("VirtualGetterSetter");
-            Config.Nullable = config.GetValue<bool>("VirtualGetterSetter");
+            Config.Nullable = config.GetValue<bool>("Nullable");
 
             // These four values have no fallback, so a missing key leaves a blank part inside
             // Connection.

@@ -239,10 +239,13 @@ namespace com.telriren.modelframework.modules.codegen
 	    public CodeGenForm genForm;
 
 
+		// the configuration file, read when generation starts
+		private string configurationFilePath;
+
 		public  CodeGenerator(System.String inConfigurationFilePath)
 		{
 			InitBlock();
-			Initialize(inConfigurationFilePath);
+			configurationFilePath = inConfigurationFilePath;
 		}
 
 		// the external entry point for the emitting the contectual programmatic artifacts from the metadata
@@ -252,6 +255,9 @@ namespace com.telriren.modelframework.modules.codegen
 			{
 				GenForm = inForm;
 				
+				// read the configuration now that the form can show its errors
+				Initialize(configurationFilePath);
+
 				// parse the metadata files
 				ParseFieldDataFile();
 
@@ -311,8 +317,7 @@ namespace com.telriren.modelframework.modules.codegen
 			}
 			catch (System.Resources.MissingManifestResourceException e)
 			{
-				// GenForm is not yet set when the constructor runs, so this reporting line itself
-				// throws before the rethrow.
+				// GenerateCode has set GenForm, and reports the rethrown exception too.
 				GenForm.ToOutput("\n\nFATAL ERROR.\n\nConfiguration File: " +
 					"\"" + inConfigurationFilePath.Replace('.', '\\') + ".properties\" cannot be found.");
 				// "throw e" resets the stack trace to this line.
