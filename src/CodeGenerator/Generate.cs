@@ -376,6 +376,29 @@ namespace CodeGenerator
         }
 
         /// <summary>
+        /// The primary-key columns with the parameter that carries each: "id" for a single-column
+        /// key, the camel-cased column name for each column of a composite key.
+        /// </summary>
+        private static List<(SchemaDefinition Column, string Parameter)> Keys(List<SchemaDefinition> schemaDefinitions)
+        {
+            List<SchemaDefinition> keys = schemaDefinitions.Where(column => column.KeyType == "PRIMARY KEY").ToList();
+            return keys.Select(column => (column, keys.Count == 1 ? "id" : column.ColumnName.Camelize())).ToList();
+        }
+
+        // e.g. "int id", or "int orderId, int lineNumber"
+        private static string KeyParameters(List<SchemaDefinition> schemaDefinitions) =>
+            string.Join(", ", Keys(schemaDefinitions).Select(key => $"{PropertyName(key.Column)} {key.Parameter}"));
+
+        private static string KeyArguments(List<SchemaDefinition> schemaDefinitions) =>
+            string.Join(", ", Keys(schemaDefinitions).Select(key => key.Parameter));
+
+        // Compares each key column of "rows" with the key parameters, or with the same property of
+        // the entity parameter when one is named.
+        private static string KeyMatch(List<SchemaDefinition> schemaDefinitions, string? entity) =>
+            string.Join(" && ", Keys(schemaDefinitions).Select(key =>
+                $"rows.{key.Column.ColumnName} == {(entity == null ? key.Parameter : entity + "." + key.Column.ColumnName)}"));
+
+        /// <summary>
         /// Writes a method body that wraps one statement in try/catch and rethrows the same
         /// exception with its stack trace kept. The caller writes the method signature first.
         /// </summary>
@@ -419,29 +442,14 @@ namespace CodeGenerator
             AppendRethrowBlock(sb, $"            \treturn new {dao}().Select();");
             sb.AppendLine("");
 
-            // One SelectId signature is written per primary-key column. A single-column key gives
-            // exactly one. The key's C# type comes from PropertyName, so an int key gives
-            // "SelectId(int id)".
-            foreach (SchemaDefinition column in schemaDefinitions)
-            {
-                if (column.KeyType == "PRIMARY KEY")
-                {
-                    string keyType = PropertyName(column);
-                    sb.AppendLine($"    \tpublic static {name} SelectId({keyType} id)");
-                }
-            }
+            // One SelectId signature takes every primary-key column. The key's C# type comes from
+            // PropertyName, so a single int key gives "SelectId(int id)".
+            sb.AppendLine($"    \tpublic static {name} SelectId({KeyParameters(schemaDefinitions)})");
             sb.AppendLine("    \t{");
             sb.AppendLine("        \ttry");
             sb.AppendLine("        \t{");
-            // The body returns through the Dao's SelectId with the same id, once per primary-key
-            // column.
-            foreach (SchemaDefinition column in schemaDefinitions)
-            {
-                if (column.KeyType == "PRIMARY KEY")
-                {
-                    sb.AppendLine($"            \treturn new {dao}().SelectId(id);");
-                }
-            }
+            // The body returns through the Dao's SelectId with the same key values.
+            sb.AppendLine($"            \treturn new {dao}().SelectId({KeyArguments(schemaDefinitions)});");
             sb.AppendLine("        \t}");
             sb.AppendLine("        \tcatch (Exception)");
             sb.AppendLine("        \t{");
@@ -458,18 +466,11 @@ namespace CodeGenerator
             AppendRethrowBlock(sb, $"            \treturn new {dao}().Update(data);");
             sb.AppendLine("");
 
-            // UpdatePatch takes its id type from the key column in the same way as SelectId.
-            foreach (SchemaDefinition column in schemaDefinitions)
-            {
-                if (column.KeyType == "PRIMARY KEY")
-                {
-                    string keyType = PropertyName(column);
-                    sb.AppendLine($"    \tpublic static {name} UpdatePatch({keyType} id, JsonPatchDocument patchDoc)");
-                }
-            }
-            // The patch call passes id and patchDoc straight through to the Dao method of the same
-            // name.
-            AppendRethrowBlock(sb, $"            \treturn new {dao}().UpdatePatch(id, patchDoc);");
+            // UpdatePatch takes its key parameters in the same way as SelectId.
+            sb.AppendLine($"    \tpublic static {name} UpdatePatch({KeyParameters(schemaDefinitions)}, JsonPatchDocument patchDoc)");
+            // The patch call passes the key and patchDoc straight through to the Dao method of the
+            // same name.
+            AppendRethrowBlock(sb, $"            \treturn new {dao}().UpdatePatch({KeyArguments(schemaDefinitions)}, patchDoc);");
             sb.AppendLine("");
 
             sb.AppendLine($"    \tpublic static void Delete({name} data)");
@@ -573,15 +574,9 @@ namespace CodeGenerator
             sb.AppendLine("    \t{");
             sb.AppendLine("        \ttry");
             sb.AppendLine("        \t{");
-            foreach (SchemaDefinition column in schemaDefinitions)
-            {
-                if (column.KeyType == "PRIMARY KEY")
-                {
-                    // The row is found by the primary-key column. SingleOrDefault returns null
-                    // when no row matches, and throws when more than one does.
-                    sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => rows.{column.ColumnName} == {parameterName}.{column.ColumnName});");
-                }
-            }
+            // The row is found by the primary-key columns. SingleOrDefault returns null when no
+            // row matches, and throws when more than one does.
+            sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => {KeyMatch(schemaDefinitions, parameterName)});");
             sb.AppendLine("");
             // Values are copied and saved only when a row was found. Otherwise null is returned
             // and nothing is written.
@@ -602,26 +597,12 @@ namespace CodeGenerator
             sb.AppendLine("");
 
             // UpdatePatch
-            foreach (SchemaDefinition column in schemaDefinitions)
-            {
-                if (column.KeyType == "PRIMARY KEY")
-                {
-                    string keyType = PropertyName(column);
-                    sb.AppendLine($"    \tpublic {name} UpdatePatch({keyType} id, JsonPatchDocument patchDoc)");
-                }
-            }
+            sb.AppendLine($"    \tpublic {name} UpdatePatch({KeyParameters(schemaDefinitions)}, JsonPatchDocument patchDoc)");
             sb.AppendLine("    \t{");
             sb.AppendLine("        \ttry");
             sb.AppendLine("        \t{");
-            foreach (SchemaDefinition column in schemaDefinitions)
-            {
-                if (column.KeyType == "PRIMARY KEY")
-                {
-                    // The patched row is looked up by the id argument, not by a property of an
-                    // entity.
-                    sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => rows.{column.ColumnName} == id);");
-                }
-            }
+            // The patched row is looked up by the key arguments, not by a property of an entity.
+            sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => {KeyMatch(schemaDefinitions, null)});");
             sb.AppendLine("");
             sb.AppendLine("            \tif (data != null)");
             sb.AppendLine("            \t{");
@@ -648,25 +629,12 @@ namespace CodeGenerator
             sb.AppendLine("");
 
             // SelectId
-            foreach (SchemaDefinition column in schemaDefinitions)
-            {
-                if (column.KeyType == "PRIMARY KEY")
-                {
-                    string keyType = PropertyName(column);
-                    sb.AppendLine($"    \tpublic {name} SelectId({keyType} id)");
-                }
-            }
+            sb.AppendLine($"    \tpublic {name} SelectId({KeyParameters(schemaDefinitions)})");
             sb.AppendLine("    \t{");
             sb.AppendLine("        \ttry");
             sb.AppendLine("        \t{");
-            foreach (SchemaDefinition column in schemaDefinitions)
-            {
-                if (column.KeyType == "PRIMARY KEY")
-                {
-                    // FirstOrDefault returns null when no row has this key.
-                    sb.AppendLine($"            \tvar data = db.{setName}.Where(rows => rows.{column.ColumnName} == id).FirstOrDefault();");
-                }
-            }
+            // FirstOrDefault returns null when no row has this key.
+            sb.AppendLine($"            \tvar data = db.{setName}.Where(rows => {KeyMatch(schemaDefinitions, null)}).FirstOrDefault();");
             sb.AppendLine("");
             sb.AppendLine("            \treturn data;");
             AppendWrapBlockEnd(sb);
@@ -677,15 +645,9 @@ namespace CodeGenerator
             sb.AppendLine("    \t{");
             sb.AppendLine("        \ttry");
             sb.AppendLine("        \t{");
-            foreach (SchemaDefinition column in schemaDefinitions)
-            {
-                if (column.KeyType == "PRIMARY KEY")
-                {
-                    // Delete looks the row up again by its key and removes the tracked copy, not
-                    // the argument instance.
-                    sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => rows.{column.ColumnName} == {parameterName}.{column.ColumnName});");
-                }
-            }
+            // Delete looks the row up again by its key and removes the tracked copy, not the
+            // argument instance.
+            sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => {KeyMatch(schemaDefinitions, parameterName)});");
             sb.AppendLine("");
             sb.AppendLine($"            \tdb.{setName}.Remove(data);");
             sb.AppendLine("            \tdb.SaveChanges();");

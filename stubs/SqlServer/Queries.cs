@@ -44,6 +44,8 @@ public class Queries
             return Scalar(I(""), EngineEdition);
         if (sql.Contains("SERVERPROPERTY('COLLATION')"))
             return Scalar(N(""), TokenWriter.CollationName);
+        if (sql == "SELECT @@VERSION")
+            return Scalar(N(""), "SQL Server stand-in 10.0, answering from a schema file");
         if (sql == "SELECT SCHEMA_NAME()")
             return Scalar(N(""), DefaultSchema);
         if (sql.Contains("FROM SYS.DATABASES"))
@@ -56,17 +58,104 @@ public class Queries
 
         var filter = TableFilter(statement);
         if (sql.Contains("FROM [SYS].[TABLES] AS [T]") && sql.Contains("AS [TYPE]"))
-            return Rows(new[] { N("schema"), N("name"), N("comment"), N("type") },
-                catalog.Tables.Where(filter).Select(t => new object?[] { t.Schema, t.Name, null, "table" }));
+            return Project(statement, SysTableTypes, catalog.Tables.Where(filter).Select(t => Values(
+                ("schema", t.Schema), ("name", t.Name), ("is_memory_optimized", false), ("temporal_type", 0))));
         if (sql.Contains("JOIN [SYS].[COLUMNS] AS [C]") && sql.Contains("[IS_IDENTITY]"))
-            return SysColumns(filter);
+            return Project(statement, SysColumnTypes, Ordered(filter).SelectMany(t => t.Columns.Select(c => Values(
+                ("table_schema", t.Schema), ("table_name", t.Name), ("column_name", c.Name), ("ordinal", c.Ordinal),
+                ("type_schema", "sys"), ("type_name", c.Type), ("max_length", c.MaxLength), ("precision", c.SysPrecision),
+                ("scale", c.SysScale), ("is_nullable", c.Nullable), ("is_identity", c.Identity), ("is_sparse", false),
+                ("collation_name", c.Type.Contains("char") || c.Type.EndsWith("text") ? TokenWriter.CollationName : null)))));
         if (sql.Contains("FROM [SYS].[INDEXES] AS [I]"))
-            return SysIndexes(filter);
+            return Project(statement, SysIndexTypes, Ordered(filter).SelectMany(t => t.PrimaryKey.Select(column => Values(
+                ("table_schema", t.Schema), ("table_name", t.Name), ("index_name", t.PrimaryKeyName), ("type_desc", "CLUSTERED"),
+                ("is_primary_key", true), ("is_unique_constraint", false), ("is_unique", true), ("has_filter", false),
+                ("fill_factor", 0), ("column_name", column), ("is_descending_key", false), ("is_included_column", false)))));
         if (sql.Contains("FROM [SYS].[FOREIGN_KEYS] AS [F]"))
-            return SysForeignKeys(filter);
-        if (sql.Contains("FROM [SYS].[TRIGGERS] AS [TR]"))
-            return Rows(new[] { N("table_schema"), N("table_name"), N("trigger_name") }, Array.Empty<object?[]>());
+            return Project(statement, SysForeignKeyTypes, Ordered(filter).SelectMany(t => t.ForeignKeys
+                .OrderBy(f => f.Name, StringComparer.Ordinal).SelectMany(f => f.Columns.Select((column, i) => Values(
+                    ("table_schema", t.Schema), ("table_name", t.Name), ("name", f.Name),
+                    ("principal_table_schema", f.PrincipalSchema), ("principal_table_name", f.PrincipalTable),
+                    ("delete_referential_action_desc", "NO_ACTION"), ("column_name", column),
+                    ("referenced_column_name", f.PrincipalColumns[i]))))));
+        // the schema file declares no triggers, sequences or user-defined types
+        if (sql.Contains("FROM [SYS].[TRIGGERS] AS [TR]") || sql.Contains("FROM [SYS].[SEQUENCES]") || sql.Contains("FROM [SYS].[TYPES] AS [T]"))
+            return Project(statement, new(), Array.Empty<Dictionary<string, object?>>());
         return null;
+    }
+
+    private static Dictionary<string, object?> Values(params (string Name, object? Value)[] values) =>
+        values.ToDictionary(v => v.Name, v => v.Value, StringComparer.OrdinalIgnoreCase);
+
+    private static readonly Dictionary<string, SqlType> SysTableTypes = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["is_memory_optimized"] = SqlType.Bit, ["temporal_type"] = SqlType.TinyInt
+    };
+
+    private static readonly Dictionary<string, SqlType> SysColumnTypes = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["ordinal"] = SqlType.Int, ["max_length"] = SqlType.Int, ["precision"] = SqlType.Int, ["scale"] = SqlType.Int,
+        ["is_nullable"] = SqlType.Bit, ["is_identity"] = SqlType.Bit, ["is_sparse"] = SqlType.Bit,
+        ["computed_is_persisted"] = SqlType.Bit, ["default_constraint_is_system_named"] = SqlType.Bit
+    };
+
+    private static readonly Dictionary<string, SqlType> SysIndexTypes = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["is_primary_key"] = SqlType.Bit, ["is_unique_constraint"] = SqlType.Bit, ["is_unique"] = SqlType.Bit,
+        ["has_filter"] = SqlType.Bit, ["fill_factor"] = SqlType.TinyInt, ["is_descending_key"] = SqlType.Bit,
+        ["is_included_column"] = SqlType.Bit
+    };
+
+    private static readonly Dictionary<string, SqlType> SysForeignKeyTypes = new(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>
+    /// Answers the select list of the statement's first SELECT: each item by its alias from the
+    /// row's values (typed by the map, text otherwise), literals as written, anything else null.
+    /// </summary>
+    private static Result Project(string statement, Dictionary<string, SqlType> types, IEnumerable<Dictionary<string, object?>> rows)
+    {
+        var items = SelectList(statement);
+        var columns = items.Select(item => item.Literal is int ? I(item.Alias)
+            : item.Literal is bool ? B(item.Alias)
+            : new ResultColumn(item.Alias, types.GetValueOrDefault(item.Alias, SqlType.NVarChar))).ToArray();
+        return Rows(columns, rows.Select(row => items.Select(item =>
+            item.Literal ?? (item.IsNull ? null : row.GetValueOrDefault(item.Alias))).ToArray()));
+    }
+
+    private static List<(string Alias, object? Literal, bool IsNull)> SelectList(string statement)
+    {
+        int start = Regex.Match(statement, @"\bSELECT\b", RegexOptions.IgnoreCase).Index + 6;
+        var items = new List<string>();
+        int depth = 0, from = start;
+        bool quoted = false;
+        for (int i = start; i < statement.Length; i++)
+        {
+            char c = statement[i];
+            if (c == '\'') quoted = !quoted;
+            if (quoted) continue;
+            if (c == '(') depth++;
+            else if (c == ')') depth--;
+            else if (depth == 0 && c == ',') { items.Add(statement[from..i]); from = i + 1; }
+            else if (depth == 0 && Regex.IsMatch(statement[i..], @"^\bFROM\b", RegexOptions.IgnoreCase) && char.IsWhiteSpace(statement[i - 1]))
+            {
+                items.Add(statement[from..i]);
+                break;
+            }
+        }
+
+        return items.Select(item =>
+        {
+            item = item.Trim();
+            var aliased = Regex.Match(item, @"^(?<e>.*?)\s+(?:AS\s+)?\[?(?<a>\w+)\]?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            string expression = aliased.Success ? aliased.Groups["e"].Value.Trim() : item;
+            string alias = aliased.Success ? aliased.Groups["a"].Value : Regex.Match(item, @"(\w+)\]?$").Groups[1].Value;
+            var text = Regex.Match(expression, @"^N?'((?:[^']|'')*)'$");
+            object? literal = text.Success ? text.Groups[1].Value.Replace("''", "'")
+                : Regex.IsMatch(expression, @"^-?\d+$") ? int.Parse(expression)
+                : Regex.Match(expression, @"^CAST\((\d) AS bit\)$", RegexOptions.IgnoreCase) is { Success: true } bit ? bit.Groups[1].Value == "1"
+                : null;
+            return (alias, literal, expression.Equals("NULL", StringComparison.OrdinalIgnoreCase));
+        }).ToList();
     }
 
     private Result? InformationSchemaTables(string statement)
@@ -124,33 +213,4 @@ public class Queries
 
     private IEnumerable<Table> Ordered(Func<Table, bool> filter) =>
         catalog.Tables.Where(filter).OrderBy(t => t.Schema, StringComparer.Ordinal).ThenBy(t => t.Name, StringComparer.Ordinal);
-
-    private Result SysColumns(Func<Table, bool> filter) =>
-        Rows(new[] { N("table_schema"), N("table_name"), N("column_name"), I("ordinal"), N("type_schema"), N("type_name"),
-                I("max_length"), I("precision"), I("scale"), B("is_nullable"), B("is_identity"), N("default_sql"),
-                N("computed_sql"), B("computed_is_persisted"), N("comment"), N("collation_name"), B("is_sparse") },
-            Ordered(filter).SelectMany(t => t.Columns.Select(c => new object?[]
-            {
-                t.Schema, t.Name, c.Name, c.Ordinal, "sys", c.Type, c.MaxLength, c.SysPrecision, c.SysScale,
-                c.Nullable, c.Identity, null, null, null, null,
-                c.Type.Contains("char") || c.Type.EndsWith("text") ? TokenWriter.CollationName : null, false
-            })));
-
-    private Result SysIndexes(Func<Table, bool> filter) =>
-        Rows(new[] { N("table_schema"), N("table_name"), N("index_name"), N("type_desc"), B("is_primary_key"),
-                B("is_unique_constraint"), B("is_unique"), B("has_filter"), N("filter_definition"), T("fill_factor"),
-                N("column_name"), B("is_descending_key"), B("is_included_column") },
-            Ordered(filter).SelectMany(t => t.PrimaryKey.Select(column => new object?[]
-            {
-                t.Schema, t.Name, t.PrimaryKeyName, "CLUSTERED", true, false, true, false, null, 0, column, false, false
-            })));
-
-    private Result SysForeignKeys(Func<Table, bool> filter) =>
-        Rows(new[] { N("table_schema"), N("table_name"), N("name"), N("principal_table_schema"), N("principal_table_name"),
-                N("delete_referential_action_desc"), N("column_name"), N("referenced_column_name") },
-            Ordered(filter).SelectMany(t => t.ForeignKeys.OrderBy(f => f.Name, StringComparer.Ordinal)
-                .SelectMany(f => f.Columns.Select((column, i) => new object?[]
-                {
-                    t.Schema, t.Name, f.Name, f.PrincipalSchema, f.PrincipalTable, "NO_ACTION", column, f.PrincipalColumns[i]
-                }))));
 }
