@@ -149,7 +149,7 @@ namespace CodeGenerator
             Config.ScaffoldDataContextPath = string.IsNullOrEmpty(config.GetValue<string>("Entity:DataContext:Path"))
                 ? Config.ScaffoldDataContextPath : config.GetValue<string>("Entity:DataContext:Path");
             Config.ScaffoldNamespace = string.IsNullOrEmpty(config.GetValue<string>("Entity:Namespace"))
-                ? config.GetValue<string>("DataContext:NameSpace")
+                ? config.GetValue<string>("Entity:DataContext:NameSpace")
                 : config.GetValue<string>("Entity:Namespace");
             Config.ScaffoldOutputPath = string.IsNullOrEmpty(config.GetValue<string>("Entity:OutputDirectory"))
                 ? Config.ScaffoldOutputPath : config.GetValue<string>("Entity:OutputDirectory");

@@ -12,6 +12,7 @@ public class ConfigsTests
               "DalOrRepository": true, "VirtualGetterSetter": false, "Nullable": true,
               "Database": { "Host": "127.0.0.1,1433", "Name": "Shop", "User": "sa", "Pass": "pw" },
               "Project": { "Name": "ShopApp", "Namespace": "", "Template": "", "Framework": "net10.0" },
+              "Entity": { "DataContext": { "NameSpace": "ShopApp.Data" } },
               "DataAccessLayer": { "DAO": "Dao", "BLL": "" }
             }
             """);
@@ -34,6 +35,7 @@ public class ConfigsTests
         Assert.True(Config.DalOrRepository);
         Assert.Equal("ShopApp", Config.ProjectNamespace);
         Assert.Equal("console", Config.ProjectTemplate);
+        Assert.Equal("ShopApp.Data", Config.ScaffoldNamespace);
         Assert.Equal("Dao", Config.Dao);
         Assert.Equal("BLL", Config.Bll);
     }

@@ -28,7 +28,7 @@ public sealed class GeneratorRun : IDisposable
         FirstRun = Run(null);
     }
 
-    public (int ExitCode, string Output) Run(string? dalOrRepository)
+    public (int ExitCode, string Output) Run(string? dalOrRepository, string? host = null)
     {
         string configuration = Path.GetFileName(Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/'))!);
         var start = new ProcessStartInfo("dotnet")
@@ -40,6 +40,8 @@ public sealed class GeneratorRun : IDisposable
         };
         if (dalOrRepository != null)
             start.Environment["DalOrRepository"] = dalOrRepository;
+        if (host != null)
+            start.Environment["Database__Host"] = host;
         using var process = Process.Start(start)!;
         var error = process.StandardError.ReadToEndAsync();
         string output = process.StandardOutput.ReadToEnd();
@@ -102,5 +104,18 @@ public class ProgramTests : IClassFixture<GeneratorRun>
                      "Repository/BaseEntity.cs", "IRepository/ISpCall.cs", "Repository/SpCall.cs", "IRepository/IUnitOfWork.cs" })
             Assert.True(File.Exists(Path.Combine(run.Project, file)), file);
         Assert.Contains("IProductRepository ProductRepository\n", run.Read("Repository/UnitOfWork.cs"));
+    }
+
+    [Fact]
+    public void FailedScaffoldWritesNoSourceFiles()
+    {
+        string bll = Path.Combine(run.Project, "BLL/CustomerBLL.cs");
+        var written = File.GetLastWriteTimeUtc(bll);
+
+        var (exitCode, output) = run.Run("true", "127.0.0.1,1");
+
+        Assert.NotEqual(0, exitCode);
+        Assert.DoesNotContain("Generate project and models success", output);
+        Assert.Equal(written, File.GetLastWriteTimeUtc(bll));
     }
 }
