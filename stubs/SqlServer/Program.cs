@@ -95,9 +95,6 @@ void Session(Stream stream)
                     reply.Done(0xFE, 0x02, 0, 0);
                 }
                 break;
-            case PacketType.Attention:
-                reply.Done(0xFD, 0x20, 0, 0);
-                break;
             default:
                 reply.Done(0xFD, 0, 0, 0);
                 break;

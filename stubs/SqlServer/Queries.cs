@@ -21,7 +21,6 @@ public class Queries
 
     private static ResultColumn N(string name) => new(name, SqlType.NVarChar);
     private static ResultColumn I(string name) => new(name, SqlType.Int);
-    private static ResultColumn B(string name) => new(name, SqlType.Bit);
     private static ResultColumn T(string name) => new(name, SqlType.TinyInt);
 
     private static Result Rows(ResultColumn[] columns, IEnumerable<object?[]> rows) => new(columns, rows.ToList());
@@ -50,11 +49,6 @@ public class Queries
             return Scalar(N(""), DefaultSchema);
         if (sql.Contains("FROM SYS.DATABASES"))
             return DatabaseProperty(sql);
-        if (sql.Contains("FROM [SYS].[TYPES] AS [T]"))
-            return Rows(new[] { N("schema_name"), N("type_name"), N("underlying_system_type"), I("max_length"), I("precision"), I("scale") },
-                Array.Empty<object?[]>());
-        if (sql.Contains("FROM [SYS].[SEQUENCES]"))
-            return Rows(new[] { N("schema_name"), N("name") }, Array.Empty<object?[]>());
 
         var filter = TableFilter(statement);
         if (sql.Contains("FROM [SYS].[TABLES] AS [T]") && sql.Contains("AS [TYPE]"))
@@ -72,7 +66,7 @@ public class Queries
                 ("is_primary_key", true), ("is_unique_constraint", false), ("is_unique", true), ("has_filter", false),
                 ("fill_factor", 0), ("column_name", column), ("is_descending_key", false), ("is_included_column", false)))));
         if (sql.Contains("FROM [SYS].[FOREIGN_KEYS] AS [F]"))
-            return Project(statement, SysForeignKeyTypes, Ordered(filter).SelectMany(t => t.ForeignKeys
+            return Project(statement, new(), Ordered(filter).SelectMany(t => t.ForeignKeys
                 .OrderBy(f => f.Name, StringComparer.Ordinal).SelectMany(f => f.Columns.Select((column, i) => Values(
                     ("table_schema", t.Schema), ("table_name", t.Name), ("name", f.Name),
                     ("principal_table_schema", f.PrincipalSchema), ("principal_table_name", f.PrincipalTable),
@@ -106,23 +100,20 @@ public class Queries
         ["is_included_column"] = SqlType.Bit
     };
 
-    private static readonly Dictionary<string, SqlType> SysForeignKeyTypes = new(StringComparer.OrdinalIgnoreCase);
-
     /// <summary>
     /// Answers the select list of the statement's first SELECT: each item by its alias from the
-    /// row's values (typed by the map, text otherwise), literals as written, anything else null.
+    /// row's values (typed by the map, text otherwise), text literals as written, NULL as null.
     /// </summary>
     private static Result Project(string statement, Dictionary<string, SqlType> types, IEnumerable<Dictionary<string, object?>> rows)
     {
         var items = SelectList(statement);
-        var columns = items.Select(item => item.Literal is int ? I(item.Alias)
-            : item.Literal is bool ? B(item.Alias)
-            : new ResultColumn(item.Alias, types.GetValueOrDefault(item.Alias, SqlType.NVarChar))).ToArray();
+        var columns = items.Select(item => new ResultColumn(item.Alias,
+            item.Literal is null ? types.GetValueOrDefault(item.Alias, SqlType.NVarChar) : SqlType.NVarChar)).ToArray();
         return Rows(columns, rows.Select(row => items.Select(item =>
             item.Literal ?? (item.IsNull ? null : row.GetValueOrDefault(item.Alias))).ToArray()));
     }
 
-    private static List<(string Alias, object? Literal, bool IsNull)> SelectList(string statement)
+    private static List<(string Alias, string? Literal, bool IsNull)> SelectList(string statement)
     {
         int start = Regex.Match(statement, @"\bSELECT\b", RegexOptions.IgnoreCase).Index + 6;
         var items = new List<string>();
@@ -150,10 +141,7 @@ public class Queries
             string expression = aliased.Success ? aliased.Groups["e"].Value.Trim() : item;
             string alias = aliased.Success ? aliased.Groups["a"].Value : Regex.Match(item, @"(\w+)\]?$").Groups[1].Value;
             var text = Regex.Match(expression, @"^N?'((?:[^']|'')*)'$");
-            object? literal = text.Success ? text.Groups[1].Value.Replace("''", "'")
-                : Regex.IsMatch(expression, @"^-?\d+$") ? int.Parse(expression)
-                : Regex.Match(expression, @"^CAST\((\d) AS bit\)$", RegexOptions.IgnoreCase) is { Success: true } bit ? bit.Groups[1].Value == "1"
-                : null;
+            string? literal = text.Success ? text.Groups[1].Value.Replace("''", "'") : null;
             return (alias, literal, expression.Equals("NULL", StringComparison.OrdinalIgnoreCase));
         }).ToList();
     }
@@ -190,7 +178,7 @@ public class Queries
     private Result DatabaseProperty(string sql)
     {
         var name = Regex.Match(sql, @"WHERE NAME = N?'((?:[^']|'')*)'").Groups[1].Value.Replace("''", "'");
-        bool exists = IsDatabase(name) || sql.Contains("NAME = DB_NAME()");
+        bool exists = IsDatabase(name);
         return sql.Contains("COMPATIBILITY_LEVEL")
             ? Rows(new[] { T("compatibility_level") }, exists ? new[] { new object?[] { CompatibilityLevel } } : Array.Empty<object?[]>())
             : Rows(new[] { N("collation_name") }, exists ? new[] { new object?[] { TokenWriter.CollationName } } : Array.Empty<object?[]>());

@@ -7,8 +7,7 @@ namespace SqlServerStandIn;
 
 public static class PacketType
 {
-    public const byte SqlBatch = 0x01, Rpc = 0x03, Reply = 0x04, Attention = 0x06,
-        TransactionManager = 0x0E, Login7 = 0x10, PreLogin = 0x12;
+    public const byte SqlBatch = 0x01, Rpc = 0x03, Reply = 0x04, Login7 = 0x10, PreLogin = 0x12;
 }
 
 public enum SqlType { NVarChar, Int, TinyInt, Bit }
@@ -87,12 +86,6 @@ public class TokenWriter
     public TokenWriter() => writer = new BinaryWriter(buffer, Encoding.Unicode);
 
     public byte[] ToArray() => buffer.ToArray();
-
-    private void BVarChar(string s)
-    {
-        writer.Write((byte)s.Length);
-        writer.Write(Encoding.Unicode.GetBytes(s));
-    }
 
     private void Token(byte token, Action<BinaryWriter> body)
     {
@@ -174,7 +167,7 @@ public class TokenWriter
                     writer.Write((byte)(column.Type == SqlType.Int ? 4 : 1));
                     break;
             }
-            BVarChar(column.Name);
+            BVarChar(writer, column.Name);
         }
 
         foreach (var row in result.Rows)
@@ -298,37 +291,26 @@ public static class MessageReader
         byte type = reader.ReadByte();
         switch (type)
         {
-            case 0x30: return (long)reader.ReadByte();
-            case 0x32: return reader.ReadByte() != 0;
-            case 0x34: return (long)reader.ReadInt16();
-            case 0x38: return (long)reader.ReadInt32();
-            case 0x7F: return reader.ReadInt64();
             case 0x26: // INTN
-            case 0x68: // BITN
             {
                 reader.ReadByte();
                 byte length = reader.ReadByte();
                 return length switch
                 {
                     0 => null,
-                    1 => type == 0x68 ? reader.ReadByte() != 0 : (long)reader.ReadByte(),
+                    1 => (long)reader.ReadByte(),
                     2 => (long)reader.ReadInt16(),
                     4 => (long)reader.ReadInt32(),
                     _ => reader.ReadInt64()
                 };
             }
-            case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD:
+            case 0xE7: // NVARCHAR
+            case 0xEF: // NCHAR
             {
                 ushort maxLength = reader.ReadUInt16();
-                if (type is 0xE7 or 0xEF or 0xA7 or 0xAF) reader.ReadBytes(5);
+                reader.ReadBytes(5);
                 byte[]? data = maxLength == 0xFFFF ? PartiallyLengthPrefixed(reader) : ShortLengthPrefixed(reader);
-                if (data is null) return null;
-                return type switch
-                {
-                    0xE7 or 0xEF => Encoding.Unicode.GetString(data),
-                    0xA7 or 0xAF => Encoding.Latin1.GetString(data),
-                    _ => data
-                };
+                return data is null ? null : Encoding.Unicode.GetString(data);
             }
             default:
                 throw new NotSupportedException($"The stand-in does not read parameters of TDS type 0x{type:X2}");

@@ -8,7 +8,6 @@ public sealed class StandIn : IDisposable
     public static readonly string Root = FindRoot();
     public readonly int Port;
     private readonly Process process;
-    public readonly System.Text.StringBuilder Log = new();
 
     public StandIn()
     {
@@ -25,8 +24,8 @@ public sealed class StandIn : IDisposable
         };
         process = Process.Start(start)!;
         process.StandardOutput.ReadLine();
-        // its log of statements, kept so that the pipe never fills
-        new Thread(() => { while (process.StandardOutput.ReadLine() is string line) lock (Log) Log.AppendLine(line); }) { IsBackground = true }.Start();
+        // its log of statements is read and dropped, so that the pipe never fills
+        new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
     }
 
     public string Host => $"127.0.0.1,{Port}";
