@@ -189,6 +189,7 @@ internal class Program
             BufferedCommandResult resultProject = await Cli.Wrap("dotnet")
                 .WithArguments(dotNetNewProject)
                 .WithWorkingDirectory(Config.ProjectWorkingPath)
+                .WithValidation(CommandResultValidation.None)
                 .ExecuteBufferedAsync();
 
             // Get output text
@@ -201,6 +202,7 @@ internal class Program
             BufferedCommandResult resultNugetPackage1 = await Cli.Wrap("dotnet")
                 .WithArguments($"add package Microsoft.EntityFrameworkCore.SqlServer")
                 .WithWorkingDirectory(Path.Combine(Config.ProjectWorkingPath, Config.ProjectName))
+                .WithValidation(CommandResultValidation.None)
                 .ExecuteBufferedAsync();
 
             Console.WriteLine($"Output : {resultNugetPackage1.StandardOutput}");
@@ -209,6 +211,7 @@ internal class Program
             BufferedCommandResult resultNugetPackage2 = await Cli.Wrap("dotnet")
                 .WithArguments($"add package Microsoft.EntityFrameworkCore.Design")
                 .WithWorkingDirectory(Path.Combine(Config.ProjectWorkingPath, Config.ProjectName))
+                .WithValidation(CommandResultValidation.None)
                 .ExecuteBufferedAsync();
 
             Console.WriteLine($"Output : {resultNugetPackage2.StandardOutput}");
@@ -217,6 +220,7 @@ internal class Program
             BufferedCommandResult resultNugetPackage3 = await Cli.Wrap("dotnet")
                 .WithArguments($"add package Dapper")
                 .WithWorkingDirectory(Path.Combine(Config.ProjectWorkingPath, Config.ProjectName))
+                .WithValidation(CommandResultValidation.None)
                 .ExecuteBufferedAsync();
 
             Console.WriteLine($"Output : {resultNugetPackage3.StandardOutput}");
@@ -225,6 +229,7 @@ internal class Program
             BufferedCommandResult resultNugetPackage4 = await Cli.Wrap("dotnet")
                 .WithArguments($"add package FluentValidation")
                 .WithWorkingDirectory(Path.Combine(Config.ProjectWorkingPath, Config.ProjectName))
+                .WithValidation(CommandResultValidation.None)
                 .ExecuteBufferedAsync();
 
             Console.WriteLine($"Output : {resultNugetPackage4.StandardOutput}");
@@ -233,6 +238,7 @@ internal class Program
             BufferedCommandResult resultNugetPackage5 = await Cli.Wrap("dotnet")
                 .WithArguments($"add package Microsoft.AspNetCore.JsonPatch")
                 .WithWorkingDirectory(Path.Combine(Config.ProjectWorkingPath, Config.ProjectName))
+                .WithValidation(CommandResultValidation.None)
                 .ExecuteBufferedAsync();
 
             Console.WriteLine($"Output : {resultNugetPackage5.StandardOutput}");
@@ -241,6 +247,7 @@ internal class Program
             BufferedCommandResult resultNugetPackage6 = await Cli.Wrap("dotnet")
                 .WithArguments($"add package Microsoft.AspNetCore.Mvc.NewtonsoftJson")
                 .WithWorkingDirectory(Path.Combine(Config.ProjectWorkingPath, Config.ProjectName))
+                .WithValidation(CommandResultValidation.None)
                 .ExecuteBufferedAsync();
 
             Console.WriteLine($"Output : {resultNugetPackage6.StandardOutput}");
@@ -302,6 +309,7 @@ internal class Program
         BufferedCommandResult result = await Cli.Wrap("dotnet")
             .WithArguments(stringArgument)
             .WithWorkingDirectory(Path.Combine(Config.ProjectWorkingPath, Config.ProjectName))
+            .WithValidation(CommandResultValidation.None)
             .ExecuteBufferedAsync();
 
         // Get output text
