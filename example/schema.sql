@@ -5,7 +5,9 @@ CREATE TABLE dbo.Customer (
     Email varchar(200) NULL,
     IsActive bit NOT NULL,
     CreatedAt datetime NOT NULL,
-    CreditLimit decimal(10,2) NULL
+    CreditLimit decimal(10,2) NULL,
+    BirthDate date NULL,
+    CallAfter time NULL
 );
 
 CREATE TABLE dbo.Product (

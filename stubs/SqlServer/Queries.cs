@@ -43,8 +43,6 @@ public class Queries
             return Scalar(I(""), EngineEdition);
         if (sql.Contains("SERVERPROPERTY('COLLATION')"))
             return Scalar(N(""), TokenWriter.CollationName);
-        if (sql == "SELECT @@VERSION")
-            return Scalar(N(""), "SQL Server stand-in 10.0, answering from a schema file");
         if (sql == "SELECT SCHEMA_NAME()")
             return Scalar(N(""), DefaultSchema);
         if (sql.Contains("FROM SYS.DATABASES"))
@@ -72,8 +70,8 @@ public class Queries
                     ("principal_table_schema", f.PrincipalSchema), ("principal_table_name", f.PrincipalTable),
                     ("delete_referential_action_desc", "NO_ACTION"), ("column_name", column),
                     ("referenced_column_name", f.PrincipalColumns[i]))))));
-        // the schema file declares no triggers, sequences or user-defined types
-        if (sql.Contains("FROM [SYS].[TRIGGERS] AS [TR]") || sql.Contains("FROM [SYS].[SEQUENCES]") || sql.Contains("FROM [SYS].[TYPES] AS [T]"))
+        // the schema file declares no triggers or user-defined types
+        if (sql.Contains("FROM [SYS].[TRIGGERS] AS [TR]") || sql.Contains("FROM [SYS].[TYPES] AS [T]"))
             return Project(statement, new(), Array.Empty<Dictionary<string, object?>>());
         return null;
     }
