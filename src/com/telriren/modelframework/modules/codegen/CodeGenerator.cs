@@ -1765,7 +1765,7 @@ namespace com.telriren.modelframework.modules.codegen
 
 					string setMethod = null;
 
-					if(!theFieldData.IsReadWrite)
+					if(theFieldData.IsReadWrite)
 					{
 						setMethod = "\n\t\t\t\tthe" + objectName + "." +
 							StringUtils.UpperFirstChar(theFieldData.FieldName) + " = ";

@@ -302,7 +302,7 @@ namespace com.telriren.modelframework.modules.codegen
 		{
 			get
 			{
-				return ! Access.StartsWith(READ_WRITE);
+				return Access.StartsWith(READ_WRITE);
 			}
 		}
 
