@@ -85,6 +85,7 @@ public class ProgramTests : IClassFixture<GeneratorRun>
         Assert.Contains("public OrderLine SelectId(int orderId, int lineNumber)", orderLines);
         Assert.Contains("db.OrderLines.SingleOrDefault(rows => rows.OrderId == orderLine.OrderId && rows.LineNumber == orderLine.LineNumber)", orderLines);
         Assert.Contains("public double? Discount { get; set; }", run.Read("DTO/OrderLineDTO.cs"));
+        Assert.Contains("public DateTime? BirthDate { get; set; }", run.Read("DTO/CustomerDTO.cs"));
         Assert.Contains("RuleFor(x => x.Name).NotNull().NotEmpty()", run.Read("Validator/CustomerValidator.cs"));
         Assert.Contains("protected AppDbContext db;", run.Read("DAO/BaseDAO.cs"));
     }
@@ -107,15 +108,18 @@ public class ProgramTests : IClassFixture<GeneratorRun>
     }
 
     [Fact]
-    public void FailedScaffoldWritesNoSourceFiles()
+    public void FailedScaffoldShowsItsReasonAndWritesNoSourceFiles()
     {
-        string bll = Path.Combine(run.Project, "BLL/CustomerBLL.cs");
-        var written = File.GetLastWriteTimeUtc(bll);
+        Dictionary<string, DateTime> Written() => Directory.EnumerateFiles(run.Project, "*.cs", SearchOption.AllDirectories)
+            .Where(file => !file.Contains("/obj/") && !file.Contains("/bin/")).ToDictionary(file => file, File.GetLastWriteTimeUtc);
+        var written = Written();
 
         var (exitCode, output) = run.Run("true", "127.0.0.1,1");
 
-        Assert.NotEqual(0, exitCode);
+        Assert.Equal(0, exitCode);
+        Assert.Matches(@"Output : (.|\n)*A network-related or instance-specific error occurred", output);
+        Assert.DoesNotContain("Unhandled exception", output);
         Assert.DoesNotContain("Generate project and models success", output);
-        Assert.Equal(written, File.GetLastWriteTimeUtc(bll));
+        Assert.Equal(written, Written());
     }
 }

@@ -67,7 +67,11 @@ public class CodeGenFormTests : IDisposable
 
 		string customer = Read("code/coderegen/CustomerReGen.cs");
 		Assert.Contains("public abstract class CustomerReGen : DataObject", customer);
-		Assert.Contains("protected string name;", customer);
+		Assert.Contains("// <b>Persistence:</b>Read-write Persistent\n\t\t//\n\t\tprotected string name;", customer);
+		Assert.Contains("// <b>Persistence:</b>Read-only Nonpersistent\n\t\t//\n\t\tprotected int id;", customer);
+		string dataSource = Read("code/coderegen/factory/CustomerDbDataSourceReGen.cs");
+		Assert.Contains("theCustomer.Name = inRow[inColumnIndex].ToString();", dataSource);
+		Assert.Contains("SetReadOnlyDataObjectField(theCustomer, \"id\", Convert.ToInt32(inRow[inColumnIndex]));", dataSource);
 		Assert.Contains("public string Name", customer);
 		Assert.Contains("ValidateAttribute(\"email\", value == null || value.Length <= 100 && value.IndexOf('@') > 0, value);", customer);
 		Assert.Contains("return new IntPrimaryKey(Id);", customer);
@@ -134,20 +138,36 @@ public class CodeGenFormTests : IDisposable
 	[Fact]
 	public void ConfigurationPathIsSavedAndRestoredAtLoad()
 	{
-		using (CodeGenForm form = new CodeGenForm())
+		const string keyName = @"Software\TelriRen\MLF\CodeGenerator";
+		RegistryKey before = Registry.LocalMachine.OpenSubKey(keyName);
+		object savedPath = before == null ? null : before.GetValue("configPath");
+		try
 		{
-			Assert.False(form.Controls["btnGenerate"].Enabled);
-			form.Controls["txtConfigPath"].Text = ConfigPath;
-			Assert.True(form.Controls["btnGenerate"].Enabled);
-		}
-		// Mono's registry writes its file when the process ends; the next start reads that file
-		Registry.LocalMachine.OpenSubKey(@"Software\TelriRen\MLF\CodeGenerator").Flush();
+			using (CodeGenForm form = new CodeGenForm())
+			{
+				Assert.False(form.Controls["btnGenerate"].Enabled);
+				form.Controls["txtConfigPath"].Text = ConfigPath;
+				Assert.True(form.Controls["btnGenerate"].Enabled);
+			}
+			// Mono's registry writes its file when the process ends; the next start reads that file
+			Registry.LocalMachine.OpenSubKey(keyName).Flush();
 
-		using (CodeGenForm form = new CodeGenForm())
+			using (CodeGenForm form = new CodeGenForm())
+			{
+				form.Show();
+				Assert.Equal(ConfigPath, form.Controls["txtConfigPath"].Text);
+				Assert.True(form.Controls["btnGenerate"].Enabled);
+			}
+		}
+		finally
 		{
-			form.Show();
-			Assert.Equal(ConfigPath, form.Controls["txtConfigPath"].Text);
-			Assert.True(form.Controls["btnGenerate"].Enabled);
+			// the generator's next real start shows the path it had before this test
+			RegistryKey key = Registry.LocalMachine.OpenSubKey(keyName, true);
+			if (savedPath == null)
+				key.DeleteValue("configPath", false);
+			else
+				key.SetValue("configPath", savedPath);
+			key.Flush();
 		}
 	}
 }
