@@ -50,8 +50,7 @@ public class Queries
 
         var filter = TableFilter(statement);
         if (sql.Contains("FROM [SYS].[TABLES] AS [T]") && sql.Contains("AS [TYPE]"))
-            return Project(statement, SysTableTypes, catalog.Tables.Where(filter).Select(t => Values(
-                ("schema", t.Schema), ("name", t.Name), ("is_memory_optimized", false), ("temporal_type", 0))));
+            return Project(statement, new(), catalog.Tables.Where(filter).Select(t => Values(("schema", t.Schema), ("name", t.Name))));
         if (sql.Contains("JOIN [SYS].[COLUMNS] AS [C]") && sql.Contains("[IS_IDENTITY]"))
             return Project(statement, SysColumnTypes, Ordered(filter).SelectMany(t => t.Columns.Select(c => Values(
                 ("table_schema", t.Schema), ("table_name", t.Name), ("column_name", c.Name), ("ordinal", c.Ordinal),
@@ -78,11 +77,6 @@ public class Queries
 
     private static Dictionary<string, object?> Values(params (string Name, object? Value)[] values) =>
         values.ToDictionary(v => v.Name, v => v.Value, StringComparer.OrdinalIgnoreCase);
-
-    private static readonly Dictionary<string, SqlType> SysTableTypes = new(StringComparer.OrdinalIgnoreCase)
-    {
-        ["is_memory_optimized"] = SqlType.Bit, ["temporal_type"] = SqlType.TinyInt
-    };
 
     private static readonly Dictionary<string, SqlType> SysColumnTypes = new(StringComparer.OrdinalIgnoreCase)
     {

@@ -69,12 +69,13 @@ public class CodeGenFormTests : IDisposable
 		Assert.Contains("public abstract class CustomerReGen : DataObject", customer);
 		Assert.Contains("// <b>Persistence:</b>Read-write Persistent\n\t\t//\n\t\tprotected string name;", customer);
 		Assert.Contains("// <b>Persistence:</b>Read-only Nonpersistent\n\t\t//\n\t\tprotected int id;", customer);
-		string dataSource = Read("code/coderegen/factory/CustomerDbDataSourceReGen.cs");
-		Assert.Contains("theCustomer.Name = inRow[inColumnIndex].ToString();", dataSource);
-		Assert.Contains("SetReadOnlyDataObjectField(theCustomer, \"id\", Convert.ToInt32(inRow[inColumnIndex]));", dataSource);
 		Assert.Contains("public string Name", customer);
 		Assert.Contains("ValidateAttribute(\"email\", value == null || value.Length <= 100 && value.IndexOf('@') > 0, value);", customer);
 		Assert.Contains("return new IntPrimaryKey(Id);", customer);
+		// read-write fields are set through their property, read-only ones through the data source
+		string dataSource = Read("code/coderegen/factory/CustomerDbDataSourceReGen.cs");
+		Assert.Contains("theCustomer.Name = inRow[inColumnIndex].ToString();", dataSource);
+		Assert.Contains("SetReadOnlyDataObjectField(theCustomer, \"id\", Convert.ToInt32(inRow[inColumnIndex]));", dataSource);
 
 		// the two-column key gets its own key classes
 		Assert.Contains("public  OrderLineDbPrimaryKeyReGen(int inOrderId, int inLineNo)", Read("code/coderegen/factory/OrderLineDbPrimaryKeyReGen.cs"));
