@@ -21,14 +21,14 @@ namespace CodeGenerator
                 "\t\t\t\t\tWHERE TABLE_NAME Not In ('dtproperties','sysdiagrams')";
 
             List<TableViewDefinition> tables = new List<TableViewDefinition>();
-            SqlConnection connection = new SqlConnection(Config.Connection);
+            using SqlConnection connection = new SqlConnection(Config.Connection);
             // A newly built connection is always closed, so Open always runs here.
             if (connection.State == ConnectionState.Closed)
             {
                 connection.Open();
             }
 
-            SqlDataReader reader = new SqlCommand(query, connection).ExecuteReader();
+            using SqlDataReader reader = new SqlCommand(query, connection).ExecuteReader();
             while (reader.Read())
             {
                 tables.Add(new TableViewDefinition
@@ -103,9 +103,9 @@ namespace CodeGenerator
                 "\t\t\t\tAND c.TABLE_NAME= @TableViewName\r\n" +
                 "                AND c.TABLE_NAME Not In ('dtproperties','sysdiagrams')";
 
-            SqlConnection connection = new SqlConnection(Config.Connection);
+            using SqlConnection connection = new SqlConnection(Config.Connection);
             // A new connection is built for every call, so this method opens one connection per
-            // table.
+            // table and closes it on return.
             if (connection.State == ConnectionState.Closed)
             {
                 connection.Open();
@@ -119,7 +119,7 @@ namespace CodeGenerator
             command.Parameters.AddWithValue("@SchemaName", tableViewDefinition.SchemaName ?? string.Empty);
             command.Parameters.AddWithValue("@TableViewName", tableViewDefinition.TableViewName ?? string.Empty);
 
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
                 columns.Add(new SchemaDefinition
@@ -144,13 +144,13 @@ namespace CodeGenerator
                 "                    WHERE TABLE_NAME Not In ('dtproperties','sysdiagrams')";
 
             List<TableViewDefinition> tables = new List<TableViewDefinition>();
-            SqlConnection connection = new SqlConnection(Config.Connection);
+            using SqlConnection connection = new SqlConnection(Config.Connection);
             if (connection.State == ConnectionState.Closed)
             {
                 connection.Open();
             }
 
-            SqlDataReader reader = new SqlCommand(query, connection).ExecuteReader();
+            using SqlDataReader reader = new SqlCommand(query, connection).ExecuteReader();
             while (reader.Read())
             {
                 tables.Add(new TableViewDefinition
@@ -325,9 +325,8 @@ namespace CodeGenerator
                     rule = notNullOrEmpty;
                     break;
                 default:
-                    // For an unlisted type, the raw type name becomes the text after "RuleFor(x =>
-                    // x.Column".
-                    rule = schemaDefinition.DataType ?? "";
+                    // An unlisted type, e.g. a user-defined type, gets the same check.
+                    rule = notNullOrEmpty;
                     break;
             }
 
@@ -421,6 +420,7 @@ namespace CodeGenerator
             StringBuilder sb = new StringBuilder();
             string name = tableViewDefinition.TableViewName;
             string dao = $"{name}{Config.Dao}";
+            bool hasKey = Keys(schemaDefinitions).Count > 0;
 
             if (!Config.Nullable)
             {
@@ -442,40 +442,47 @@ namespace CodeGenerator
             AppendRethrowBlock(sb, $"            \treturn new {dao}().Select();");
             sb.AppendLine("");
 
-            // One SelectId signature takes every primary-key column. The key's C# type comes from
-            // PropertyName, so a single int key gives "SelectId(int id)".
-            sb.AppendLine($"    \tpublic static {name} SelectId({KeyParameters(schemaDefinitions)})");
-            sb.AppendLine("    \t{");
-            sb.AppendLine("        \ttry");
-            sb.AppendLine("        \t{");
-            // The body returns through the Dao's SelectId with the same key values.
-            sb.AppendLine($"            \treturn new {dao}().SelectId({KeyArguments(schemaDefinitions)});");
-            sb.AppendLine("        \t}");
-            sb.AppendLine("        \tcatch (Exception)");
-            sb.AppendLine("        \t{");
-            sb.AppendLine("            \tthrow;");
-            sb.AppendLine("        \t}");
-            sb.AppendLine("    \t}");
-            sb.AppendLine("");
+            // A table or view without a primary key gets no key-based members.
+            if (hasKey)
+            {
+                // One SelectId signature takes every primary-key column. The key's C# type comes from
+                // PropertyName, so a single int key gives "SelectId(int id)".
+                sb.AppendLine($"    \tpublic static {name} SelectId({KeyParameters(schemaDefinitions)})");
+                sb.AppendLine("    \t{");
+                sb.AppendLine("        \ttry");
+                sb.AppendLine("        \t{");
+                // The body returns through the Dao's SelectId with the same key values.
+                sb.AppendLine($"            \treturn new {dao}().SelectId({KeyArguments(schemaDefinitions)});");
+                sb.AppendLine("        \t}");
+                sb.AppendLine("        \tcatch (Exception)");
+                sb.AppendLine("        \t{");
+                sb.AppendLine("            \tthrow;");
+                sb.AppendLine("        \t}");
+                sb.AppendLine("    \t}");
+                sb.AppendLine("");
+            }
 
             sb.AppendLine($"    \tpublic static {name} Insert({name} data)");
             AppendRethrowBlock(sb, $"            \treturn new {dao}().Insert(data);");
             sb.AppendLine("");
 
-            sb.AppendLine($"    \tpublic static {name} Update({name} data)");
-            AppendRethrowBlock(sb, $"            \treturn new {dao}().Update(data);");
-            sb.AppendLine("");
+            if (hasKey)
+            {
+                sb.AppendLine($"    \tpublic static {name} Update({name} data)");
+                AppendRethrowBlock(sb, $"            \treturn new {dao}().Update(data);");
+                sb.AppendLine("");
 
-            // UpdatePatch takes its key parameters in the same way as SelectId.
-            sb.AppendLine($"    \tpublic static {name} UpdatePatch({KeyParameters(schemaDefinitions)}, JsonPatchDocument patchDoc)");
-            // The patch call passes the key and patchDoc straight through to the Dao method of the
-            // same name.
-            AppendRethrowBlock(sb, $"            \treturn new {dao}().UpdatePatch({KeyArguments(schemaDefinitions)}, patchDoc);");
-            sb.AppendLine("");
+                // UpdatePatch takes its key parameters in the same way as SelectId.
+                sb.AppendLine($"    \tpublic static {name} UpdatePatch({KeyParameters(schemaDefinitions)}, JsonPatchDocument patchDoc)");
+                // The patch call passes the key and patchDoc straight through to the Dao method of the
+                // same name.
+                AppendRethrowBlock(sb, $"            \treturn new {dao}().UpdatePatch({KeyArguments(schemaDefinitions)}, patchDoc);");
+                sb.AppendLine("");
 
-            sb.AppendLine($"    \tpublic static void Delete({name} data)");
-            AppendRethrowBlock(sb, $"            \tnew {dao}().Delete(data);");
-            sb.AppendLine("");
+                sb.AppendLine($"    \tpublic static void Delete({name} data)");
+                AppendRethrowBlock(sb, $"            \tnew {dao}().Delete(data);");
+                sb.AppendLine("");
+            }
 
             // The search type name is "Search" + table name + Config.Dto, the same name that Dto()
             // declares.
@@ -511,6 +518,7 @@ namespace CodeGenerator
             // Pluralize with true treats the table name as singular, e.g. "Order" becomes
             // "Orders". This is the context set name used in "db.{setName}".
             string setName = name.Pluralize(true);
+            bool hasKey = Keys(schemaDefinitions).Count > 0;
 
             if (!Config.Nullable)
             {
@@ -569,54 +577,58 @@ namespace CodeGenerator
             AppendWrapBlockEnd(sb);
             sb.AppendLine("");
 
-            // Update
-            sb.AppendLine($"    \tpublic {name} Update({name} {parameterName})");
-            sb.AppendLine("    \t{");
-            sb.AppendLine("        \ttry");
-            sb.AppendLine("        \t{");
-            // The row is found by the primary-key columns. SingleOrDefault returns null when no
-            // row matches, and throws when more than one does.
-            sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => {KeyMatch(schemaDefinitions, parameterName)});");
-            sb.AppendLine("");
-            // Values are copied and saved only when a row was found. Otherwise null is returned
-            // and nothing is written.
-            sb.AppendLine("            \tif (data != null)");
-            sb.AppendLine("            \t{");
-            foreach (SchemaDefinition column in schemaDefinitions)
+            // A table or view without a primary key gets no key-based members.
+            if (hasKey)
             {
-                // All columns are copied, including the key, which equals the value used in the
-                // lookup above.
-                sb.AppendLine($"            \t\tdata.{column.ColumnName} = {parameterName}.{column.ColumnName};");
+                // Update
+                sb.AppendLine($"    \tpublic {name} Update({name} {parameterName})");
+                sb.AppendLine("    \t{");
+                sb.AppendLine("        \ttry");
+                sb.AppendLine("        \t{");
+                // The row is found by the primary-key columns. SingleOrDefault returns null when no
+                // row matches, and throws when more than one does.
+                sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => {KeyMatch(schemaDefinitions, parameterName)});");
+                sb.AppendLine("");
+                // Values are copied and saved only when a row was found. Otherwise null is returned
+                // and nothing is written.
+                sb.AppendLine("            \tif (data != null)");
+                sb.AppendLine("            \t{");
+                foreach (SchemaDefinition column in schemaDefinitions)
+                {
+                    // All columns are copied, including the key, which equals the value used in the
+                    // lookup above.
+                    sb.AppendLine($"            \t\tdata.{column.ColumnName} = {parameterName}.{column.ColumnName};");
+                }
+                sb.AppendLine("");
+                sb.AppendLine("                \tdb.SaveChanges();");
+                sb.AppendLine("            \t}");
+                sb.AppendLine("");
+                sb.AppendLine("            \treturn data;");
+                AppendWrapBlockEnd(sb);
+                sb.AppendLine("");
+
+                // UpdatePatch
+                sb.AppendLine($"    \tpublic {name} UpdatePatch({KeyParameters(schemaDefinitions)}, JsonPatchDocument patchDoc)");
+                sb.AppendLine("    \t{");
+                sb.AppendLine("        \ttry");
+                sb.AppendLine("        \t{");
+                // The patched row is looked up by the key arguments, not by a property of an entity.
+                sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => {KeyMatch(schemaDefinitions, null)});");
+                sb.AppendLine("");
+                sb.AppendLine("            \tif (data != null)");
+                sb.AppendLine("            \t{");
+                // The patch is applied to the tracked entity, so SaveChanges writes only the changed
+                // values.
+                sb.AppendLine("                \tpatchDoc.ApplyTo(data);");
+                sb.AppendLine("");
+                sb.AppendLine("                \tdb.SaveChanges();");
+                sb.AppendLine("            \t}");
+                sb.AppendLine("");
+                sb.AppendLine("            \treturn data;");
+                AppendWrapBlockEnd(sb);
+                sb.AppendLine("");
+
             }
-            sb.AppendLine("");
-            sb.AppendLine("                \tdb.SaveChanges();");
-            sb.AppendLine("            \t}");
-            sb.AppendLine("");
-            sb.AppendLine("            \treturn data;");
-            AppendWrapBlockEnd(sb);
-            sb.AppendLine("");
-
-            // UpdatePatch
-            sb.AppendLine($"    \tpublic {name} UpdatePatch({KeyParameters(schemaDefinitions)}, JsonPatchDocument patchDoc)");
-            sb.AppendLine("    \t{");
-            sb.AppendLine("        \ttry");
-            sb.AppendLine("        \t{");
-            // The patched row is looked up by the key arguments, not by a property of an entity.
-            sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => {KeyMatch(schemaDefinitions, null)});");
-            sb.AppendLine("");
-            sb.AppendLine("            \tif (data != null)");
-            sb.AppendLine("            \t{");
-            // The patch is applied to the tracked entity, so SaveChanges writes only the changed
-            // values.
-            sb.AppendLine("                \tpatchDoc.ApplyTo(data);");
-            sb.AppendLine("");
-            sb.AppendLine("                \tdb.SaveChanges();");
-            sb.AppendLine("            \t}");
-            sb.AppendLine("");
-            sb.AppendLine("            \treturn data;");
-            AppendWrapBlockEnd(sb);
-            sb.AppendLine("");
-
             // Select
             sb.AppendLine($"    \tpublic List<{name}> Select()");
             sb.AppendLine("    \t{");
@@ -628,35 +640,37 @@ namespace CodeGenerator
             AppendWrapBlockEnd(sb);
             sb.AppendLine("");
 
-            // SelectId
-            sb.AppendLine($"    \tpublic {name} SelectId({KeyParameters(schemaDefinitions)})");
-            sb.AppendLine("    \t{");
-            sb.AppendLine("        \ttry");
-            sb.AppendLine("        \t{");
-            // FirstOrDefault returns null when no row has this key.
-            sb.AppendLine($"            \tvar data = db.{setName}.Where(rows => {KeyMatch(schemaDefinitions, null)}).FirstOrDefault();");
-            sb.AppendLine("");
-            sb.AppendLine("            \treturn data;");
-            AppendWrapBlockEnd(sb);
-            sb.AppendLine("");
+            if (hasKey)
+            {
+                // SelectId
+                sb.AppendLine($"    \tpublic {name} SelectId({KeyParameters(schemaDefinitions)})");
+                sb.AppendLine("    \t{");
+                sb.AppendLine("        \ttry");
+                sb.AppendLine("        \t{");
+                // FirstOrDefault returns null when no row has this key.
+                sb.AppendLine($"            \tvar data = db.{setName}.Where(rows => {KeyMatch(schemaDefinitions, null)}).FirstOrDefault();");
+                sb.AppendLine("");
+                sb.AppendLine("            \treturn data;");
+                AppendWrapBlockEnd(sb);
+                sb.AppendLine("");
 
-            // Delete
-            sb.AppendLine($"    \tpublic void Delete({name} {parameterName})");
-            sb.AppendLine("    \t{");
-            sb.AppendLine("        \ttry");
-            sb.AppendLine("        \t{");
-            // Delete looks the row up again by its key and removes the tracked copy, not the
-            // argument instance.
-            sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => {KeyMatch(schemaDefinitions, parameterName)});");
-            sb.AppendLine("");
-            sb.AppendLine($"            \tdb.{setName}.Remove(data);");
-            sb.AppendLine("            \tdb.SaveChanges();");
-            AppendWrapBlockEnd(sb);
-            sb.AppendLine("");
+                // Delete
+                sb.AppendLine($"    \tpublic void Delete({name} {parameterName})");
+                sb.AppendLine("    \t{");
+                sb.AppendLine("        \ttry");
+                sb.AppendLine("        \t{");
+                // Delete looks the row up again by its key and removes the tracked copy, not the
+                // argument instance.
+                sb.AppendLine($"            \tvar data = db.{setName}.SingleOrDefault(rows => {KeyMatch(schemaDefinitions, parameterName)});");
+                sb.AppendLine("");
+                sb.AppendLine($"            \tdb.{setName}.Remove(data);");
+                sb.AppendLine("            \tdb.SaveChanges();");
+                AppendWrapBlockEnd(sb);
+                sb.AppendLine("");
 
+            }
             // SelectDto
-            string singularName = setName.Singularize(true, false);
-            sb.AppendLine($"    \tpublic List<{singularName}{Config.Dto}> Select{Config.Dto}(Search{singularName}{Config.Dto} search)");
+            sb.AppendLine($"    \tpublic List<{name}{Config.Dto}> Select{Config.Dto}(Search{name}{Config.Dto} search)");
             sb.AppendLine("    \t{");
             sb.AppendLine("");
             // The query projects into an anonymous type with one member per column. The commented
@@ -686,10 +700,10 @@ namespace CodeGenerator
             // "ordersDto".
             string itemName = (setName + Config.Dto).Camelize();
 
-            sb.AppendLine($"            \tList<{singularName}{Config.Dto}> {listName} = new();");
+            sb.AppendLine($"            \tList<{name}{Config.Dto}> {listName} = new();");
             sb.AppendLine("            \tforeach(var item in data)");
             sb.AppendLine("            \t{");
-            sb.AppendLine($"                \t{singularName}{Config.Dto} {itemName} = new();");
+            sb.AppendLine($"                \t{name}{Config.Dto} {itemName} = new();");
             foreach (SchemaDefinition column in schemaDefinitions)
             {
                 sb.AppendLine($"                \t{itemName}.{column.ColumnName} = item.{column.ColumnName};");
@@ -1037,12 +1051,15 @@ namespace CodeGenerator
                 "\r\n" +
                 "        public virtual async Task<T> GetAsync(int id, CancellationToken cancellationToken = default)\r\n" +
                 "        {\r\n" +
-                "            return await _db.FindAsync(id, cancellationToken);\r\n" +
+                "            return await _db.FindAsync(new object[] { id }, cancellationToken);\r\n" +
                 "        }\r\n" +
                 "\r\n" +
                 "        public virtual async Task<IEnumerable<T>> GetAllAsync(Expression<Func<T, bool>> filter = null, bool noTracking = true, Expression < Func<T, object>> orderBy = null, CancellationToken cancellationToken = default, params Expression<Func<T, object>>[] includeProperties)\r\n" +
                 "        {\r\n" +
                 "            IQueryable<T> query = _db;\r\n" +
+                "\r\n" +
+                "            if (noTracking)\r\n" +
+                "                query = query.AsNoTracking();\r\n" +
                 "\r\n" +
                 "            if (filter != null)\r\n" +
                 "            {\r\n" +
@@ -1070,6 +1087,9 @@ namespace CodeGenerator
                 "        public virtual async Task<IEnumerable<T>> GetAllAsync(Expression<Func<T, bool>> filter = null, bool noTracking = true, Expression<Func<T, object>> orderBy = null, params Expression<Func<T, object>>[] includeProperties)\r\n" +
                 "        {\r\n" +
                 "            IQueryable<T> query = _db;\r\n" +
+                "\r\n" +
+                "            if (noTracking)\r\n" +
+                "                query = query.AsNoTracking();\r\n" +
                 "\r\n" +
                 "            if (filter != null)\r\n" +
                 "            {\r\n" +
@@ -1156,7 +1176,7 @@ namespace CodeGenerator
                 "\r\n" +
                 "        public virtual async Task RemoveAsync(int id, CancellationToken cancellationToken = default)\r\n" +
                 "        {\r\n" +
-                "            T entity = await _db.FindAsync(id, cancellationToken);\r\n" +
+                "            T entity = await _db.FindAsync(new object[] { id }, cancellationToken);\r\n" +
                 "            _db.Remove(entity);\r\n" +
                 "        }\r\n" +
                 "\r\n" +
@@ -1650,15 +1670,15 @@ namespace CodeGenerator
                 "            var item1 = (await result.ReadAsync<T1>()).ToList();\r\n" +
                 "            var item2 = (await result.ReadAsync<T2>()).ToList();\r\n" +
                 "\r\n" +
-                "            if (item1 != null && item2 != null)\r\n" +
-                "            {\r\n" +
-                "                return new Tuple<IEnumerable<T1>, IEnumerable<T2>>(item1, item2);\r\n" +
-                "            }\r\n" +
-                "\r\n" +
                 "            if (connection == null)\r\n" +
                 "            {\r\n" +
                 "                dbConnection.Close();\r\n" +
                 "                dbConnection.Dispose();\r\n" +
+                "            }\r\n" +
+                "\r\n" +
+                "            if (item1 != null && item2 != null)\r\n" +
+                "            {\r\n" +
+                "                return new Tuple<IEnumerable<T1>, IEnumerable<T2>>(item1, item2);\r\n" +
                 "            }\r\n" +
                 "\r\n" +
                 "            return new Tuple<IEnumerable<T1>, IEnumerable<T2>>(new List<T1>(), new List<T2>());\r\n" +
@@ -1743,15 +1763,15 @@ namespace CodeGenerator
                 "            var item1 = result.Read<T1>().ToList();\r\n" +
                 "            var item2 = result.Read<T2>().ToList();\r\n" +
                 "\r\n" +
-                "            if (item1 != null && item2 != null)\r\n" +
-                "            {\r\n" +
-                "                return new Tuple<IEnumerable<T1>, IEnumerable<T2>>(item1, item2);\r\n" +
-                "            }\r\n" +
-                "\r\n" +
                 "            if (connection == null)\r\n" +
                 "            {\r\n" +
                 "                dbConnection.Close();\r\n" +
                 "                dbConnection.Dispose();\r\n" +
+                "            }\r\n" +
+                "\r\n" +
+                "            if (item1 != null && item2 != null)\r\n" +
+                "            {\r\n" +
+                "                return new Tuple<IEnumerable<T1>, IEnumerable<T2>>(item1, item2);\r\n" +
                 "            }\r\n" +
                 "\r\n" +
                 "            return new Tuple<IEnumerable<T1>, IEnumerable<T2>>(new List<T1>(), new List<T2>());\r\n" +
