@@ -72,6 +72,9 @@ public class CodeGenFormTests : IDisposable
 		Assert.Contains("public string Name", customer);
 		Assert.Contains("ValidateAttribute(\"email\", value == null || value.Length <= 100 && value.IndexOf('@') > 0, value);", customer);
 		Assert.Contains("return new IntPrimaryKey(Id);", customer);
+		// a later equal field does not hide an earlier difference
+		Assert.Contains("isEqual = isEqual && (\n\t\t\t\t(this.Name == null && theCustomer.Name == null) ||", customer);
+		Assert.Contains("this.Name.Equals(theCustomer.Name));", customer);
 		// read-write fields are set through their property, read-only ones through the data source
 		string dataSource = Read("code/coderegen/factory/CustomerDbDataSourceReGen.cs");
 		Assert.Contains("theCustomer.Name = inRow[inColumnIndex].ToString();", dataSource);
@@ -114,6 +117,21 @@ public class CodeGenFormTests : IDisposable
 		Assert.Equal(2, Count(regen, "CODE_GENERATOR  Generated"));
 		Assert.Equal(1, Count(Read("config/coderegen/CustomerDbDataSourceReGen.config"), "<insertSql>"));
 		Assert.Equal("// my own code\n", File.ReadAllText(customPath));
+	}
+
+	[Fact]
+	public void KeyOnlyTableGetsNoUpdateAndReadsBackItsIdentityByTableName()
+	{
+		File.WriteAllText(Path.Combine(folder, "fields.txt"), "header\n" +
+			"TRUE\tTag\tid\tTag\tID\tint\tFALSE\t9\t\tR\tIDENTITY\tFALSE\tTRUE\n" +
+			"TRUE\tTag\tcode\tTag\tCODE\tString\tFALSE\t10\t\tRW\tTRUE\tFALSE\tTRUE\n");
+
+		Assert.DoesNotContain("Exception Thrown", Generate(ConfigPath));
+
+		string sql = Read("config/coderegen/TagDbDataSourceReGen.config");
+		Assert.DoesNotContain("updateSql", sql);
+		Assert.Contains("<deleteSql>delete from Tag where ID = ? and CODE = ?</deleteSql>", sql);
+		Assert.Contains("if (inSQLTableName.ToUpper().Equals(\"TAG\"))", Read("code/coderegen/factory/TagDbDataSourceReGen.cs"));
 	}
 
 	[Theory]

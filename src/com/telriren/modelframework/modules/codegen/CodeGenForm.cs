@@ -164,7 +164,10 @@ namespace com.telriren.modelframework.modules.codegen
 			OpenFileDialog file = new OpenFileDialog();
       
 			file.Title = "Select Code Generator Configuration File Dialog";
-			file.InitialDirectory = txtConfigPath.Text;
+			if (txtConfigPath.Text.Length > 0)
+			{
+				file.InitialDirectory = System.IO.Path.GetDirectoryName(txtConfigPath.Text);
+			}
 			file.Filter = "Code Generator Config files (*.config)|*.config";
 			file.FilterIndex = 1;
 			// Restores the process's current directory after the dialog closes, so relative paths
@@ -199,13 +202,21 @@ namespace com.telriren.modelframework.modules.codegen
 					key = null;
 				}
 
-				if (key == null)
+				try
 				{
-					key = Registry.LocalMachine.CreateSubKey(@"Software\TelriRen\MLF\CodeGenerator");
+					if (key == null)
+					{
+						key = Registry.LocalMachine.CreateSubKey(@"Software\TelriRen\MLF\CodeGenerator");
+					}
+					// Every non-empty path change is saved at once, so the last choice is restored
+					// the next time the form loads.
+					key.SetValue("configPath", txtConfigPath.Text);
+					key.Close();
 				}
-				// Every non-empty path change is saved at once, so the last choice is restored the
-				// next time the form loads.
-				key.SetValue("configPath", txtConfigPath.Text);
+				catch
+				{
+					// without rights to create the key the path is used but not remembered
+				}
 				btnGenerate.Enabled = true;
 			}
 		}
@@ -233,12 +244,13 @@ namespace com.telriren.modelframework.modules.codegen
 			RegistryKey key;
 			try
 			{
-				key = Registry.LocalMachine.OpenSubKey(@"Software\TelriRen\MLF\CodeGenerator\", true);
+				key = Registry.LocalMachine.OpenSubKey(@"Software\TelriRen\MLF\CodeGenerator\");
 				if (key != null)
 				{
 					// Assigning Text raises TextChanged, which enables Generate and writes the
 					// same value back to the registry.
 					txtConfigPath.Text = (string) key.GetValue("configPath");
+					key.Close();
 				}
 			}
 			catch

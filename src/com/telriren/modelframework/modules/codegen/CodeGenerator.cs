@@ -331,7 +331,7 @@ namespace com.telriren.modelframework.modules.codegen
 		{
 			// the file that holds the metadata for the dataobject fields
 			FileInfo fieldDataFileInfo = new FileInfo(FieldDataAbsolutePath);
-			StreamReader inFile = new StreamReader(fieldDataFileInfo.FullName);
+			StringReader inFile = new StringReader(File.ReadAllText(fieldDataFileInfo.FullName));
 
 			// the line of meta data from the file
 			string line = null;
@@ -361,8 +361,7 @@ namespace com.telriren.modelframework.modules.codegen
 			GenForm.ToOutput("\nParsing Field Data File: " + FieldDataAbsolutePath +
 				"\n=============================");
 			
-			// The reader is not closed on any path, so the sheet file stays open until the process
-			// releases it.
+			// The sheet is read whole first, so the file is closed even when parsing throws.
 			while( (line = inFile.ReadLine()) != null)
 			{
 
@@ -1207,7 +1206,7 @@ namespace com.telriren.modelframework.modules.codegen
 							compareField = "the" + inDataObjectData.Name;
 							
 						comaparision = 
-							"\n\t\t\t\t(this." +
+							"(\n\t\t\t\t(this." +
 							StringUtils.UpperFirstChar(theFieldData.FieldName) + " == null && " +
 							compareField + "." +
 							StringUtils.UpperFirstChar(theFieldData.FieldName) + " == null) ||" +
@@ -1224,7 +1223,7 @@ namespace com.telriren.modelframework.modules.codegen
 								comaparision +
 								"                this." + StringUtils.UpperFirstChar(theFieldData.FieldName) +
 								".Equals(" + compareField + "." +
-								StringUtils.UpperFirstChar(theFieldData.FieldName) + ");\n";
+								StringUtils.UpperFirstChar(theFieldData.FieldName) + "));\n";
 						}
 						else if(dataType.Equals("DateTime"))
 						{
@@ -1257,7 +1256,7 @@ namespace com.telriren.modelframework.modules.codegen
 								comaparision +
 								"                this." + StringUtils.UpperFirstChar(theFieldData.FieldName) +
 								" == " + compareField + "." +
-								StringUtils.UpperFirstChar(theFieldData.FieldName) + ";\n";
+								StringUtils.UpperFirstChar(theFieldData.FieldName) + ");\n";
 						}
 								
 						fieldCount++;
@@ -2149,7 +2148,7 @@ namespace com.telriren.modelframework.modules.codegen
 					{
 						doSetSqlServerIdentityColumnValue.Append(
 						"\n" +
-						"\t\t\tif (inSQLTableName.ToUpper().Equals(\"" + theSqlTableMetaData.TableName + "\"))" +
+						"\t\t\tif (inSQLTableName.ToUpper().Equals(\"" + theSqlTableMetaData.TableName.ToUpper() + "\"))" +
 						"\n\t\t\t{" +
 						"\n\t\t\t\tinDataReader.Read();" +
 						"\n\t\t\t\tint theIdentityValue = (int)inDataReader.GetDecimal(0);" +
@@ -2591,8 +2590,9 @@ namespace com.telriren.modelframework.modules.codegen
 
 			fileContent.Insert(inLineIndex++, persistenceSQL3);
 			
-			// Update SQL
-			fileContent.Insert(inLineIndex++, persistenceSQL5 + "</updateSql>");
+			// Update SQL, none when every column is a key column
+			if(persistenceSQL5 != null)
+				fileContent.Insert(inLineIndex++, persistenceSQL5 + "</updateSql>");
 
 			// Insert SQL
 			string persistenceInsertSQL = theInsertSQL.ToString() + persistenceSQL1 + persistenceSQL2 + ")";
