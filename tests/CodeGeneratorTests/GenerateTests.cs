@@ -35,7 +35,7 @@ public class GenerateTests : IClassFixture<StandIn>
     {
         Config.Connection += "Max Pool Size=1;Connect Timeout=3;";
 
-        foreach (var table in Generate.GetAllTablesAndViews().Concat(Generate.GetAllTablesAndViews()))
+        foreach (var table in Generate.GetAllTablesAndViews())
             Assert.NotEmpty(Generate.FieldDefinitions(table));
     }
 

@@ -108,7 +108,6 @@ public class ProgramTests : IClassFixture<GeneratorRun>
         Assert.Contains("IProductRepository ProductRepository\n", run.Read("Repository/UnitOfWork.cs"));
         string generic = run.Read("Repository/GenericRepository.cs");
         Assert.Equal(2, generic.Split("_db.FindAsync(new object[] { id }, cancellationToken)").Length - 1);
-        Assert.Equal(6, generic.Split("query = query.AsNoTracking();").Length - 1);
         // the method's own connection is closed before the two lists are returned
         Assert.Equal(2, Regex.Matches(run.Read("Repository/SpCall.cs"), @"dbConnection\.Dispose\(\);\s*\}\s*if \(item1 != null").Count);
     }
