@@ -77,6 +77,6 @@ public class GenerateKeysTests
         string dao = Generate.Dao(columns, new TableViewDefinition { TableViewName = "Orders" });
 
         Assert.Contains("public List<OrdersDTO> SelectDTO(SearchOrdersDTO search)", dao);
-        Assert.Contains("List<OrdersDTO> ", dao);
+        Assert.DoesNotContain("OrderDTO", dao);
     }
 }

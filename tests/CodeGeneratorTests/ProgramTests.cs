@@ -106,8 +106,7 @@ public class ProgramTests : IClassFixture<GeneratorRun>
                      "Repository/BaseEntity.cs", "IRepository/ISpCall.cs", "Repository/SpCall.cs", "IRepository/IUnitOfWork.cs" })
             Assert.True(File.Exists(Path.Combine(run.Project, file)), file);
         Assert.Contains("IProductRepository ProductRepository\n", run.Read("Repository/UnitOfWork.cs"));
-        string generic = run.Read("Repository/GenericRepository.cs");
-        Assert.Equal(2, generic.Split("_db.FindAsync(new object[] { id }, cancellationToken)").Length - 1);
+        Assert.Equal(2, run.Read("Repository/GenericRepository.cs").Split("_db.FindAsync(new object[] { id }, cancellationToken)").Length - 1);
         // the method's own connection is closed before the two lists are returned
         Assert.Equal(2, Regex.Matches(run.Read("Repository/SpCall.cs"), @"dbConnection\.Dispose\(\);\s*\}\s*if \(item1 != null").Count);
     }
