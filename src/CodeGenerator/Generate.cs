@@ -168,7 +168,7 @@ namespace CodeGenerator
             return tables.OrderBy(table => table.SchemaName).ThenBy(table => table.TableViewName).ToList();
         }
 
-        private static string PropertyName(SchemaDefinition sd)
+        private static string PropertyType(SchemaDefinition sd)
         {
             // INFORMATION_SCHEMA.COLUMNS.IS_NULLABLE holds "YES" or "NO". Only "YES" adds the "?"
             // suffix.
@@ -266,7 +266,7 @@ namespace CodeGenerator
             return typeName;
         }
 
-        private static string ValidatorName(SchemaDefinition schemaDefinition)
+        private static string ValidatorRule(SchemaDefinition schemaDefinition)
         {
             // Each rule starts with ")" because the caller writes "RuleFor(x => x.Column" and this
             // text closes that call and chains the checks.
@@ -359,7 +359,7 @@ namespace CodeGenerator
 
             foreach (SchemaDefinition column in schemaDefinitions)
             {
-                string rule = ValidatorName(column);
+                string rule = ValidatorRule(column);
                 // Primary-key and timestamp columns get no rule, because the database usually
                 // supplies their values on insert.
                 if (column.KeyType != "PRIMARY KEY" && column.DataType != "timestamp")
@@ -386,7 +386,7 @@ namespace CodeGenerator
 
         // e.g. "int id", or "int orderId, int lineNumber"
         private static string KeyParameters(List<SchemaDefinition> schemaDefinitions) =>
-            string.Join(", ", Keys(schemaDefinitions).Select(key => $"{PropertyName(key.Column)} {key.Parameter}"));
+            string.Join(", ", Keys(schemaDefinitions).Select(key => $"{PropertyType(key.Column)} {key.Parameter}"));
 
         private static string KeyArguments(List<SchemaDefinition> schemaDefinitions) =>
             string.Join(", ", Keys(schemaDefinitions).Select(key => key.Parameter));
@@ -446,7 +446,7 @@ namespace CodeGenerator
             if (hasKey)
             {
                 // One SelectId signature takes every primary-key column. The key's C# type comes from
-                // PropertyName, so a single int key gives "SelectId(int id)".
+                // PropertyType, so a single int key gives "SelectId(int id)".
                 sb.AppendLine($"    \tpublic static {name} SelectId({KeyParameters(schemaDefinitions)})");
                 sb.AppendLine("    \t{");
                 sb.AppendLine("        \ttry");
@@ -740,8 +740,8 @@ namespace CodeGenerator
             sb.AppendLine("\t{");
             foreach (SchemaDefinition column in schemaDefinitions)
             {
-                string typeName = PropertyName(column);
-                // Each column becomes an auto-property whose type comes from PropertyName, e.g. a
+                string typeName = PropertyType(column);
+                // Each column becomes an auto-property whose type comes from PropertyType, e.g. a
                 // nullable int column gives "int?".
                 sb.AppendLine($"\t\tpublic {virtualModifier}{typeName} {column.ColumnName} {{ get; set; }}");
             }
