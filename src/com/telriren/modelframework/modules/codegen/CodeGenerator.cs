@@ -379,7 +379,7 @@ namespace com.telriren.modelframework.modules.codegen
 					String[] tokens = line.Split(tabChar);
 					
 					// grab the first column - the generate marker
-					generate = tokens[columnCount++].ToLower().ToUpper().Equals("TRUE");
+					generate = tokens[columnCount++].ToUpper().Equals("TRUE");
 					
 					if(generate)
 					{
@@ -447,7 +447,7 @@ namespace com.telriren.modelframework.modules.codegen
 						theFieldData.DataType = dataType;
 
 						// COLUMN 7 - is this attribute of some ennumeration type, primitive string in db, but need enum class conversion
-						theFieldData.OfEnumerationType = tokens[columnCount++].ToLower().ToUpper().Equals("TRUE");
+						theFieldData.OfEnumerationType = tokens[columnCount++].ToUpper().Equals("TRUE");
 
 						// COLUMN 8 - size
 						try
@@ -1053,14 +1053,10 @@ namespace com.telriren.modelframework.modules.codegen
 					// subtract one to make it 99, 999,9999....
 					theMaxIntegerValue = theMaxIntegerValue - 1;
 
-					String jdbcType = dataType;
-					if(dataType.IndexOf("int")>-1)
-						jdbcType = "Integer";
-
 					// Limits above 2147483647 get a "d" suffix so the emitted literal is a double,
 					// not an int constant that overflows.
 					checkMethod = "value <= " + theMaxIntegerValue +
-						(theMaxIntegerValue>2147483647?"d":"");
+						(theMaxIntegerValue>int.MaxValue?"d":"");
 
 					if(inField.FieldValidationLogic != null &&
 						inField.FieldValidationLogic.Trim().Length > 0)
@@ -1351,11 +1347,6 @@ namespace com.telriren.modelframework.modules.codegen
 
 			if(lineIndex>-1)
 			{
-				string dataType = null;
-				
-				string objectName = inDataObjectData.Name;
-
-				int fieldCount = 1;
 				
 				System.Text.StringBuilder doPKConstructor =
 					new System.Text.StringBuilder("\n\t\tpublic  " +
@@ -1379,13 +1370,10 @@ namespace com.telriren.modelframework.modules.codegen
 					{
 						if(theFieldData.IsPrimaryKeyField())
 						{
-							dataType = theFieldData.DataType;
 							
 							doPKConstructor.Append("\n\t\t\t" +
 								StringUtils.UpperFirstChar(theFieldData.FieldName) + " = in" +
 								StringUtils.UpperFirstChar(theFieldData.FieldName) + ";");
-							
-							fieldCount++;
 						}
 					}
 				}
@@ -1410,8 +1398,6 @@ namespace com.telriren.modelframework.modules.codegen
 			
 			if(lineIndex>-1)
 			{
-				
-				string objectName = inDataObjectData.Name;
 				
 				System.Text.StringBuilder getPrimaryKey =
 					new System.Text.StringBuilder(
@@ -1461,10 +1447,6 @@ namespace com.telriren.modelframework.modules.codegen
 			{
 				
 				string dataType = null;
-
-				string objectName = inDataObjectData.Name;
-
-				int fieldCount = 1;
 
 				System.Text.StringBuilder doPKFromResultSet =
 					new System.Text.StringBuilder("\n\t\tpublic override void GetFromResultSet(DataRow inRow, int inColumnIndex)" +
@@ -1535,8 +1517,6 @@ namespace com.telriren.modelframework.modules.codegen
 						doPKFromResultSet.Append("\n\t\t\t" +
 							StringUtils.UpperFirstChar(theFieldData.FieldName) + " = " +
 							resultSetCreator + ";");
-
-						fieldCount++;
 					}
 				}
 
@@ -1564,10 +1544,7 @@ namespace com.telriren.modelframework.modules.codegen
 				string dataType = null;
 
 				string fieldName = null;
-				string objectName = inDataObjectData.Name;
 				
-				int fieldCount = 1;
-
 				System.Text.StringBuilder doPKSetInStatement =
 					new System.Text.StringBuilder(
 					"\n\t\tpublic void SetInStatement(OleDbCommand inStatement, int inBindPosition)" +
@@ -1592,8 +1569,6 @@ namespace com.telriren.modelframework.modules.codegen
 							"\n\t\t\t\tinStatement.set" +
 							StringUtils.UpperFirstChar(dataType) +
 							"(inBindPosition++, " + resultSetCreator + ");");
-
-						fieldCount++;
 					}
 				}
 
@@ -1617,10 +1592,7 @@ namespace com.telriren.modelframework.modules.codegen
 
 			if(lineIndex>-1)
 			{
-				string objectName = inDataObjectData.Name;
 				
-				int fieldCount = 1;
-
 				string toString = null;
 				
 				System.Text.StringBuilder doToString =
@@ -1634,8 +1606,6 @@ namespace com.telriren.modelframework.modules.codegen
 					{
 						doToString.Append(
 							StringUtils.UpperFirstChar(theFieldData.FieldName) + ".ToString() + \"|\" + ");
-							
-						fieldCount++;
 					}
 				}
 				
@@ -1668,7 +1638,6 @@ namespace com.telriren.modelframework.modules.codegen
 				string afterString;
 				string dataType;
 				string objectName = inDataObjectData.Name;
-				string userExceptionMethodName = null;
 				int fieldCount = 0;
 				
 				// content string
@@ -1706,8 +1675,6 @@ namespace com.telriren.modelframework.modules.codegen
 					beforeString = "";
 					afterString = "";
 					
-					userExceptionMethodName = StringUtils.UpperFirstChar(dataType);
-
 					// getOrdinal() is used to hard assign the column order,
 					// but instead of using a convention where we have an ordinal variable
 					// for each field, then use the loop counter
@@ -1789,8 +1756,7 @@ namespace com.telriren.modelframework.modules.codegen
 							beforeString + "inRow[inColumnIndex]" + afterString + ";\n\t\t\t}";
 							
 						// alter what we put into the else of the null check
-						string theNullCheckElse = genExecutableCode;
-						genExecutableCode = theNullCheckElse + "\n\t\t\telse {" +
+						genExecutableCode = genExecutableCode + "\n\t\t\telse {" +
 							"\t\t\t\t" + setMethod + theFieldData.PersistAsNullValue + ";\n\t\t\t}";
 					}
 					else
@@ -1827,7 +1793,7 @@ namespace com.telriren.modelframework.modules.codegen
 				genExecutableCode = genExecutableCode +
 					"\n\t\t}";
 
-				fileContent.Insert(lineIndex++, genExecutableCode.ToString());
+				fileContent.Insert(lineIndex++, genExecutableCode);
 				
 				// rebind to the files in case we altered them
 				Files[inFileName] = fileContent;
@@ -1848,12 +1814,6 @@ namespace com.telriren.modelframework.modules.codegen
 			if(lineIndex>-1)
 			{
 				
-				string dataType = null;
-
-				string objectName = inDataObjectData.Name;
-
-				int fieldCount = 1;
-
 				System.Text.StringBuilder doPKToString =
 					new System.Text.StringBuilder("\n" +
 					"\t\t/// <summary>" +
@@ -1891,8 +1851,6 @@ namespace com.telriren.modelframework.modules.codegen
 			{
 				string theExecutableCode = null;
 				
-				string objectName = inDataObjectData.Name;
-
 				System.Text.StringBuilder doOverrideBindPrimaryKeyFields =
 					new System.Text.StringBuilder(
 					"\n\t\t/// <summary>Invoked by the DbDataSource superclass' overrideInsert, overrideUpdate" +
@@ -1935,15 +1893,12 @@ namespace com.telriren.modelframework.modules.codegen
 					"String inTableName, int inColumnIndex, OleDbCommand inStatement) {\n");
 
 				string tableName = null;
-				int tables = inDataObjectData.TableCount;
-				int tableCount = 0;
 
 
 				
 				// for each table this data object touches
 				foreach(SqlTableMetaData theSqlTableMetaData in inDataObjectData.Tables)
 				{
-					tableCount++;
 				
 					// persists to this table
 					if(theSqlTableMetaData.IsPersist())
@@ -2127,7 +2082,6 @@ namespace com.telriren.modelframework.modules.codegen
 
 			if(lineIndex>-1)
 			{
-				string objectName = inDataObjectData.Name;
 
 				System.Text.StringBuilder doSetSqlServerIdentityColumnValue =
 					new System.Text.StringBuilder("\n" +
@@ -2183,7 +2137,6 @@ namespace com.telriren.modelframework.modules.codegen
 
 			if(lineIndex>-1)
 			{
-				string objectName = inDataObjectData.Name;
 				
 				
 				System.Text.StringBuilder doFindAll =
@@ -2225,8 +2178,6 @@ namespace com.telriren.modelframework.modules.codegen
 				
 				string theReturnTypeString = " Find" + objectName + "(" +
 						BuildPKFieldsParamListString(inDataObjectData, true);
-				string theNameTypeString = "Find" + objectName + "(" +
-						BuildPKFieldsParamListString(inDataObjectData, false);
 
 				System.Text.StringBuilder doFindOne =
 					new System.Text.StringBuilder(
@@ -2300,7 +2251,6 @@ namespace com.telriren.modelframework.modules.codegen
 				
 				string theProperty = null;
 				string theConfigKey = null;
-				string className = inDataObjectData.Name;
 				
 				// content of the file
 				foreach(FieldData theField in inDataObjectData.Fields)
@@ -2363,14 +2313,10 @@ namespace com.telriren.modelframework.modules.codegen
 				int totalPTables = 0;
 				int totalTables = inDataObjectData.TableCount;
 
-				bool doIt = false;
-
 				foreach(SqlTableMetaData theSqlTableMetaData in inDataObjectData.Tables)
 				{
 					sqlTableName = theSqlTableMetaData.TableName;
 						
-					doIt = theSqlTableMetaData.IsPersist();
-
 					// persists to this table
 					if(theSqlTableMetaData.IsPersist())
 					{
@@ -2866,7 +2812,6 @@ namespace com.telriren.modelframework.modules.codegen
 			string theJoin = "";
 				
 			string theFKColumn = "";
-			string theFKTable = "";
 			string thePKColumn = "";
 			string thePKTable = "";
 			string joinType = null;
@@ -2947,13 +2892,10 @@ namespace com.telriren.modelframework.modules.codegen
 
 			string tempLine = null;
 			
-			int lineIndex = 0;
 			while( (tempLine = inReader.ReadLine()) != null)
 			{
 				// content
 				fileContents.Add(tempLine);
-
-				lineIndex++;
 			}
 
 			// add the file
