@@ -339,7 +339,7 @@ namespace com.telriren.modelframework.modules.codegen
 			// the tab character
 			char[] tabChar = new char[]{'\t', '\n'};
 
-			// the table chracter
+			// the pipe character
 			char[] pipeChar = new char[]{'|'};
 
 			// the line number in the file
@@ -1814,7 +1814,7 @@ namespace com.telriren.modelframework.modules.codegen
 			if(lineIndex>-1)
 			{
 				
-				System.Text.StringBuilder doPKToString =
+				System.Text.StringBuilder doGetSqlServerIdentityColumnValue =
 					new System.Text.StringBuilder("\n" +
 					"\t\t/// <summary>" +
 					"\n" +
@@ -1829,7 +1829,7 @@ namespace com.telriren.modelframework.modules.codegen
 					"\n\t\t{" +
 					"\n\t\t}");
 
-				fileContent.Insert(lineIndex++, doPKToString.ToString());
+				fileContent.Insert(lineIndex++, doGetSqlServerIdentityColumnValue.ToString());
 
 				// rebind to the files in case we altered them
 				Files[inFileName] = fileContent;
@@ -2116,7 +2116,7 @@ namespace com.telriren.modelframework.modules.codegen
 
 				doSetSqlServerIdentityColumnValue.Append("\n\t\t}");
 
-				// actual insertion of the code - site 2
+				// actual insertion of the code
 				fileContent.Insert(lineIndex++, doSetSqlServerIdentityColumnValue.ToString());
 
 				// rebind to the files in case we altered them
@@ -2150,7 +2150,7 @@ namespace com.telriren.modelframework.modules.codegen
 				
 				doFindAll.Append("\n\t\t}");
 
-				// actual insertion of the code - site 2
+				// actual insertion of the code
 				fileContent.Insert(lineIndex++, doFindAll.ToString());
 				
 				// rebind to the files in case we altered them
@@ -2176,12 +2176,12 @@ namespace com.telriren.modelframework.modules.codegen
 
 				string objectName = inDataObjectData.Name;
 				
-				string theReturnTypeString = " Find" + objectName + "(" +
+				string theSignatureString = " Find" + objectName + "(" +
 						BuildPKFieldsParamListString(inDataObjectData, true);
 
 				System.Text.StringBuilder doFindOne =
 					new System.Text.StringBuilder(
-					"\n\t\tpublic virtual " + objectName + theReturnTypeString + ") {\n");
+					"\n\t\tpublic virtual " + objectName + theSignatureString + ") {\n");
 					
 				doFindOne.Append(
 					"\n\t\t\t" + objectName + " the" + objectName + " = null;");
@@ -2227,7 +2227,7 @@ namespace com.telriren.modelframework.modules.codegen
 				doFindOne.Append("\n\t\t}");
 				
 
-			    // actual insertion of the code - site 2
+			    // actual insertion of the code
 				fileContent.Insert(lineIndex++, doFindOne.ToString());
 
 				// rebind to the files in case we altered them
@@ -2261,7 +2261,7 @@ namespace com.telriren.modelframework.modules.codegen
 						theField.SqlTableName.ToUpper() + "_" +
 						theField.SqlColumnName.ToUpper() + "</" + theConfigKey + ">";
 						
-					// actual insertion of the code - site 2
+					// actual insertion of the code
 					fileContent.Insert(lineIndex, theProperty);
 						
 					// bump total lines
@@ -2282,7 +2282,7 @@ namespace com.telriren.modelframework.modules.codegen
 						theTimestampField.SqlColumnName.ToUpper() +
 						"</TIMESTAMP_COLUMN_NAME>";
 
-					// actual insertion of the code - site 2
+					// actual insertion of the code
 					fileContent.Insert(lineIndex, theProperty);
 				}
 
@@ -2338,7 +2338,7 @@ namespace com.telriren.modelframework.modules.codegen
 				theStringProp += "</persistenceTables>";
 
 
-				// actual insertion of the code - site 2
+				// actual insertion of the code
 				fileContent.Insert(lineIndex, theStringProp);
 
 				generatedPropertiesFileLineCount++;
@@ -2410,21 +2410,21 @@ namespace com.telriren.modelframework.modules.codegen
 				"<existingPkSql>select * from " + tableName);
 
 				// insert
-			string theExpcetionMessage = "\n" +
+			string theInsertComment = "\n" +
 				"<!--\n" +
 				"# REQUIRED for DataObject to support inserts.";
 			
 			// if this table has an identity column
 			if(inTable.HasIdentityColumn)
 			{
-				theExpcetionMessage += "\n# This table has a Sql Server identity column.\n# Note the sql for returning the identity column value at end of insert statement.";
+				theInsertComment += "\n# This table has a Sql Server identity column.\n# Note the sql for returning the identity column value at end of insert statement.";
 			}
 				
-				theExpcetionMessage += " -->";
+				theInsertComment += " -->";
 			
 			System.Text.StringBuilder theInsertSQL =
 				new System.Text.StringBuilder(
-				theExpcetionMessage +
+				theInsertComment +
 				"\n<insertSql>" +
 				"insert into " + tableName + " (");
 			System.Text.StringBuilder theInsertSQLCols =
@@ -2454,11 +2454,11 @@ namespace com.telriren.modelframework.modules.codegen
 				"delete from " + tableName);
 				
 			// vars used for in the loops
-			string persistenceSQL1 = null;
-			string persistenceSQL2 = null;
-			string persistenceSQL3 = null;
-			string persistenceSQL4 = null;
-			string persistenceSQL5 = null;
+			string persistenceInsertColumnsSQL = null;
+			string persistenceInsertValuesSQL = null;
+			string persistenceExistingPkSQL = null;
+			string persistenceDeleteSQL = null;
+			string persistenceUpdateSQL = null;
 			string persistenceSQLClause = null;
 			string columnName = null;
 
@@ -2514,34 +2514,34 @@ namespace com.telriren.modelframework.modules.codegen
 			// when all columns are PK columns
 			if(nonPkColumnCount>0)
 			{
-				persistenceSQL5 = theUpdateSQL.ToString();
-				persistenceSQL5 = StringUtils.TrimStringFromEnd(persistenceSQL5, ", ");
-				persistenceSQL5 += persistenceSQLClause;
+				persistenceUpdateSQL = theUpdateSQL.ToString();
+				persistenceUpdateSQL = StringUtils.TrimStringFromEnd(persistenceUpdateSQL, ", ");
+				persistenceUpdateSQL += persistenceSQLClause;
 			}
 
-			persistenceSQL1 = theInsertSQLCols.ToString();
-			persistenceSQL2 = theInsertSQLVals.ToString();
-			persistenceSQL4 = theDeleteSQL.ToString();
-			persistenceSQL3 = theExistingPKSQL.ToString();
+			persistenceInsertColumnsSQL = theInsertSQLCols.ToString();
+			persistenceInsertValuesSQL = theInsertSQLVals.ToString();
+			persistenceDeleteSQL = theDeleteSQL.ToString();
+			persistenceExistingPkSQL = theExistingPKSQL.ToString();
 
-			persistenceSQL1 =
-					StringUtils.TrimStringFromEnd(persistenceSQL1, ", ");
-			persistenceSQL2 =
-					StringUtils.TrimStringFromEnd(persistenceSQL2, ", ");
+			persistenceInsertColumnsSQL =
+					StringUtils.TrimStringFromEnd(persistenceInsertColumnsSQL, ", ");
+			persistenceInsertValuesSQL =
+					StringUtils.TrimStringFromEnd(persistenceInsertValuesSQL, ", ");
 
-			persistenceSQL4 += persistenceSQLClause;
+			persistenceDeleteSQL += persistenceSQLClause;
 
 			// Existing PK SQL
-			persistenceSQL3 = persistenceSQL3 + persistenceSQLClause + "</existingPkSql>";
+			persistenceExistingPkSQL = persistenceExistingPkSQL + persistenceSQLClause + "</existingPkSql>";
 
-			fileContent.Insert(inLineIndex++, persistenceSQL3);
+			fileContent.Insert(inLineIndex++, persistenceExistingPkSQL);
 			
 			// Update SQL, none when every column is a key column
-			if(persistenceSQL5 != null)
-				fileContent.Insert(inLineIndex++, persistenceSQL5 + "</updateSql>");
+			if(persistenceUpdateSQL != null)
+				fileContent.Insert(inLineIndex++, persistenceUpdateSQL + "</updateSql>");
 
 			// Insert SQL
-			string persistenceInsertSQL = theInsertSQL.ToString() + persistenceSQL1 + persistenceSQL2 + ")";
+			string persistenceInsertSQL = theInsertSQL.ToString() + persistenceInsertColumnsSQL + persistenceInsertValuesSQL + ")";
 
 			// if this table has an identity column then have the insert sql return that value
 			if(inTable.HasIdentityColumn)
@@ -2553,11 +2553,11 @@ namespace com.telriren.modelframework.modules.codegen
 
 			persistenceInsertSQL += "</insertSql>";
 
-			// actual insertion of the code - site 2
+			// actual insertion of the code
 			fileContent.Insert(inLineIndex++, persistenceInsertSQL);
 
 			// Delete SQL
-			fileContent.Insert(inLineIndex++, persistenceSQL4 + "</deleteSql>");
+			fileContent.Insert(inLineIndex++, persistenceDeleteSQL + "</deleteSql>");
 
 			// close table
 			fileContent.Insert(inLineIndex++, "\n</" + tableName + ">");
@@ -2771,7 +2771,7 @@ namespace com.telriren.modelframework.modules.codegen
 				fileContent.Insert(lineIndex++, "# These properties are used for " +
 					"generated or custom all find methods. -->");
 					
-			    // actual insertion of the code - site 2
+			    // actual insertion of the code
 				fileContent.Insert(lineIndex++, searchListSql + "\n</selectList>\n");
 				fileContent.Insert(lineIndex++, theFromBuffer + "\n</fromList>\n");
 				fileContent.Insert(lineIndex++, theJoinBuffer + "\n</joinSql>\n");
@@ -3304,7 +3304,7 @@ namespace com.telriren.modelframework.modules.codegen
 			DataObjectData inDataObjectData,
 			bool inWithDataTypes)
 		{
-			string conjuringString = "";
+			string paramListString = "";
 
 			foreach(FieldData theFieldData in inDataObjectData.Fields)
 			{
@@ -3312,18 +3312,18 @@ namespace com.telriren.modelframework.modules.codegen
 				{
 					// includs the data types
 					if(inWithDataTypes)
-						conjuringString = conjuringString + theFieldData.DataType + " in" +
+						paramListString = paramListString + theFieldData.DataType + " in" +
 							StringUtils.UpperFirstChar(theFieldData.FieldName) + ", ";
 					// just uses the reference names for passing up to super
 					else
-						conjuringString = conjuringString + " in" +
+						paramListString = paramListString + " in" +
 							StringUtils.UpperFirstChar(theFieldData.FieldName) + ", ";
 				}
 			}
 
-			conjuringString =
-					StringUtils.TrimStringFromEnd(conjuringString, ", ");
-			return conjuringString;
+			paramListString =
+					StringUtils.TrimStringFromEnd(paramListString, ", ");
+			return paramListString;
 		}
 
 		// with the param list string the reference uses no datatypes. This should be
@@ -3331,20 +3331,20 @@ namespace com.telriren.modelframework.modules.codegen
 		// and then this method is no longer necessary
 		private string BuildPKGetterParamListString(DataObjectData inDataObjectData)
 		{
-			string conjuringString = "";
+			string paramListString = "";
 
 			foreach(FieldData theFieldData in inDataObjectData.Fields)
 			{
 				if(theFieldData.IsPrimaryKeyField())
 				{
-					conjuringString = conjuringString +
+					paramListString = paramListString +
 						StringUtils.UpperFirstChar(theFieldData.FieldName) + ", ";
 				}
 			}
 
-			conjuringString =
-					StringUtils.TrimStringFromEnd(conjuringString, ", ");
-			return conjuringString;
+			paramListString =
+					StringUtils.TrimStringFromEnd(paramListString, ", ");
+			return paramListString;
 		}
 
 		// refine the sql data definitions into SqlTableMetaData and
@@ -3465,13 +3465,13 @@ namespace com.telriren.modelframework.modules.codegen
 					string theColumnName = null;
 
 					SqlTableMetaData currentSqlTableMetaData = null;
-					SqlColumnMetaData thisPkColumn = null;
+					SqlColumnMetaData thisColumn = null;
 					SqlColumnMetaData theFkParentColumn = null;
 					
 					bool hasOuterJoinTableDecl = false;// allow FK != null
 					bool hasDistinctTableDecl = false;// allow DISTINCT per table
 					
-					int isDependentColumn = 0;
+					int tablePosition = 0;
 
 					for(int i=0; i<theTables.Length; i++)
 					{
@@ -3483,7 +3483,7 @@ namespace com.telriren.modelframework.modules.codegen
 						// Counts the tables of this field, 1 being the first: the column the field
 						// itself maps to; later entries are the related key columns further up the
 						// chain.
-						isDependentColumn++;
+						tablePosition++;
 
 						// A "+" prefix marks an outer-joined table and "~" a distinct table; the
 						// marker is cut off before the name is looked up, so only one prefix is
@@ -3521,7 +3521,7 @@ namespace com.telriren.modelframework.modules.codegen
 							// if this is the immediate parent column for the table we are on
 							// then we are noting the properties about the sql object to c#
 							// data member relationship for the immediate parent table
-							if(isDependentColumn == 1)
+							if(tablePosition == 1)
 							{
 								theFieldData.SqlTableName = theTableName;
 								theFieldData.SqlColumnName = theColumnName;
@@ -3542,7 +3542,7 @@ namespace com.telriren.modelframework.modules.codegen
 
 						// create a column meta data wrapper for our sql table
 						// column
-						thisPkColumn =
+						thisColumn =
 							new SqlColumnMetaData(theFieldData, currentSqlTableMetaData, theColumnName);
 						
 						// has the table been marked for persistance by a prior column
@@ -3553,35 +3553,35 @@ namespace com.telriren.modelframework.modules.codegen
 						if(theFieldData.IsForeignKeyField())
 						{
 							// parent columns are the immediate value mapped columns
-							if(isDependentColumn == 1)
+							if(tablePosition == 1)
 							{
-								currentSqlTableMetaData.AddFkColumn(thisPkColumn);
-								theFkParentColumn = thisPkColumn;
+								currentSqlTableMetaData.AddFkColumn(thisColumn);
+								theFkParentColumn = thisColumn;
 							}
 							else
 							{
 								// theFkParentColumn was set when i was 0 in this same field's
 								// loop, so the first entry always sets it before later entries use
 								// it.
-								theFkParentColumn.AddRelatedPkColumn(thisPkColumn);
+								theFkParentColumn.AddRelatedPkColumn(thisColumn);
 							
-								currentSqlTableMetaData.AddPkColumn(thisPkColumn);
+								currentSqlTableMetaData.AddPkColumn(thisColumn);
 							}
 						}
 							
-						if(isDependentColumn == 1)
+						if(tablePosition == 1)
 						{
 							// each pk is also the fk to another tables pk if
 							// has multiple dependent columns
 							if(theFieldData.IsPrimaryKeyField())
-								currentSqlTableMetaData.AddPkColumn(thisPkColumn);
+								currentSqlTableMetaData.AddPkColumn(thisColumn);
 						}
 
 						// each non pk is, well, a pk to some other table if
 						// it is a foreign key field
 						if(!theFieldData.IsPrimaryKeyField() &&
 							!theFieldData.IsForeignKeyField())
-							currentSqlTableMetaData.AddNonPkColumn(thisPkColumn);
+							currentSqlTableMetaData.AddNonPkColumn(thisColumn);
 						
 						// A foreign key field on the primary table that is not a primary key is
 						// also counted as a non-key column of that table, so it is written by
@@ -3589,7 +3589,7 @@ namespace com.telriren.modelframework.modules.codegen
 						if(currentSqlTableMetaData.Primary &&
 							theFieldData.IsForeignKeyField() &&
 							!theFieldData.IsPrimaryKeyField())
-							currentSqlTableMetaData.AddNonPkColumn(thisPkColumn);
+							currentSqlTableMetaData.AddNonPkColumn(thisColumn);
 							
 					}// end for each column name
 				}// end for each field
