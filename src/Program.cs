@@ -314,8 +314,6 @@ internal class Program
 
         // Get output text
         Console.WriteLine($"Output : {result.StandardOutput}");
-        if (result.ExitCode != 0) return result.ExitCode;
-
         return result.ExitCode;
     }
 }

@@ -1013,7 +1013,7 @@ namespace com.telriren.modelframework.modules.codegen
 			string methodOverride = "";
 			// Only access codes starting with "RW" get a setter; key class properties always get
 			// one.
-			bool need_setter = inField.Access.StartsWith("RW")?true:inForPK;
+			bool needSetter = inField.Access.StartsWith("RW")?true:inForPK;
 			string dataType = inField.DataType;
 			if(dataType.Equals("MLFStringBoolean"))
 				dataType = "bool";
@@ -1083,7 +1083,7 @@ namespace com.telriren.modelframework.modules.codegen
 
 			string comments = "<b>Persistence:</b>";
 
-			if(need_setter)
+			if(needSetter)
 				comments += "Read-write";
 			else
 				comments += "Read-only";
@@ -1104,7 +1104,7 @@ namespace com.telriren.modelframework.modules.codegen
 				"\n\t\t{\n\t\t\tget\n\t\t\t{\n\t\t\t\treturn this." + fieldName +
 				";\n\t\t\t}\n";
 				
-			if(need_setter)
+			if(needSetter)
 			{
 				accessorMethods = accessorMethods + "\t\t\tset\n\t\t\t{\n" + setterValidation +
 					"\t\t\t\tthis." + fieldName + " = value;\n";
