@@ -627,8 +627,8 @@ namespace CodeGenerator
                 sb.AppendLine("            \treturn data;");
                 AppendWrapBlockEnd(sb);
                 sb.AppendLine("");
-
             }
+
             // Select
             sb.AppendLine($"    \tpublic List<{name}> Select()");
             sb.AppendLine("    \t{");
@@ -667,8 +667,8 @@ namespace CodeGenerator
                 sb.AppendLine("            \tdb.SaveChanges();");
                 AppendWrapBlockEnd(sb);
                 sb.AppendLine("");
-
             }
+
             // SelectDto
             sb.AppendLine($"    \tpublic List<{name}{Config.Dto}> Select{Config.Dto}(Search{name}{Config.Dto} search)");
             sb.AppendLine("    \t{");

@@ -29,12 +29,11 @@ public class TdsConnection
     public (byte Type, byte[] Payload)? ReadMessage()
     {
         var payload = new MemoryStream();
-        byte type = 0;
         while (true)
         {
             var header = new byte[8];
             if (!ReadExactly(stream, header)) return null;
-            type = header[0];
+            byte type = header[0];
             var body = new byte[BinaryPrimitives.ReadUInt16BigEndian(header.AsSpan(2)) - 8];
             if (!ReadExactly(stream, body)) return null;
             payload.Write(body);
@@ -42,17 +41,8 @@ public class TdsConnection
         }
     }
 
-    public static bool ReadExactly(Stream stream, byte[] buffer)
-    {
-        int read = 0;
-        while (read < buffer.Length)
-        {
-            int n = stream.Read(buffer, read, buffer.Length - read);
-            if (n == 0) return false;
-            read += n;
-        }
-        return true;
-    }
+    public static bool ReadExactly(Stream stream, byte[] buffer) =>
+        stream.ReadAtLeast(buffer, buffer.Length, throwOnEndOfStream: false) == buffer.Length;
 
     public void WriteMessage(byte type, byte[] payload)
     {
